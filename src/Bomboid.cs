@@ -101,8 +101,8 @@ namespace Centroid
                 // Looks a quarter of the body width ahead in the direction of travel.
                 float X = (Position.X + ((BoundingRectangle.Width/4) * (int)TheDirection));
 
-                int xTile = (int)(Math.Floor(X / Level.TileWidth)) + (int)TheDirection + 1;
-                int yTile = (int)(Math.Floor(Position.Y / Level.TileHeight)) + 1;
+                int xTile = (int)(Math.Floor(X / Tile.Width)) + (int)TheDirection + 1;
+                int yTile = (int)(Math.Floor(Position.Y / Tile.Height)) + 1;
 
                 if (xTile >= Level.Width)
                 {

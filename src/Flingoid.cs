@@ -68,7 +68,7 @@ namespace Centroid
                     int nextTileIndexX = (int)(Math.Floor(augPositionX/64f)) + (int)TheDirection;
                     // Y grows downward, so +1 is the row below the feet and -1 to -3 are the rows
                     // above. A Y of 200 with 64-px tiles gives row 3.
-                    int currentTileIndexY = ((int)(Math.Floor(v2Position.Y / (float)Level.Tile.Height)));
+                    int currentTileIndexY = ((int)(Math.Floor(v2Position.Y / (float)Tile.Height)));
                     // the maximum tile index is the width-1 of the level object
                     
                     if (nextTileIndexX >= Level.Width)

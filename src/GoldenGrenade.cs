@@ -121,12 +121,12 @@ namespace Centroid
                                 // v2BulletPosition.
                                 grenade.Position = v2Position;
 
-                                v2Direction = Facing == (int)Player.Facing.Right ?
+                                v2Direction = Facing == (int)Player.Direction.Right ?
                                               new Vector2((float)Math.Cos(Rotation), (float)Math.Sin(Rotation)) :
                                               new Vector2((float)Math.Cos(Rotation - MathHelper.Pi), (float)Math.Sin(Rotation - MathHelper.Pi));
                                 v2Acceleration.Y = 0.0f;
 
-                                if (Facing == (int)Player.Facing.Right)
+                                if (Facing == (int)Player.Direction.Right)
                                 {
                                     // Initial speed is MuzzleVelocity times the frame's
                                     // milliseconds, along the aim direction.

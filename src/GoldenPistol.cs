@@ -52,7 +52,7 @@ namespace Centroid
 
             // Mirrors the muzzle offset by one frame width when facing left. The bullet spawn
             // point moves 2 pixels down facing left and 3 pixels up facing right.
-            if (Facing == (int)Player.Facing.Left)
+            if (Facing == (int)Player.Direction.Left)
             {
                 AnimatedSprite.Origin = new Vector2(9, 4);
                 v2MuzzlePosition.X = v2Position.X + (float)Math.Cos(Rotation) * -AnimatedSprite.FrameWidth;
@@ -103,13 +103,13 @@ namespace Centroid
                                     p.rotation = Rotation;
                                 // Facing left, pi is subtracted from Rotation to reverse the
                                 // direction.
-                                v2Direction = Facing == (int)Player.Facing.Right ?
+                                v2Direction = Facing == (int)Player.Direction.Right ?
                                               new Vector2((float)Math.Cos(Rotation), (float)Math.Sin(Rotation)) :
                                               new Vector2((float)Math.Cos(Rotation - MathHelper.Pi), (float)Math.Sin(Rotation - MathHelper.Pi));
 
                                 muzzleSpray.AddTexturedParticles(1);
                                 muzzleSpray.Emit(gameTime, v2MuzzlePosition, v2Direction, 0.3f, TimeSpan.FromMilliseconds(100), 0, 0);
-                                if (Facing == (int)Player.Facing.Right)
+                                if (Facing == (int)Player.Direction.Right)
                                 {
                                     b.Rotation = Rotation;
                                     b.Velocity = new Vector2((float)Math.Cos(Rotation), (float)Math.Sin(Rotation)) * MuzzleVelocity * ft;

@@ -116,7 +116,7 @@ namespace Centroid
                     this.TheDirection = (Direction)(-1 * (int)this.TheDirection);
                     this.PlayerSeeking = false;
                 }
-                else if (this.Level.GetCollision(x, y+1) == TileCollision.Empty || (this.Level.GetCollision(x, y) == TileCollision.Impassable || this.Level.GetCollision(x, y) == TileCollision.Breakable))
+                else if (this.Level.GetCollision(x, y+1) == TileCollision.Passable || (this.Level.GetCollision(x, y) == TileCollision.Impassable || this.Level.GetCollision(x, y) == TileCollision.Breakable))
                 {
                     this.Jump(new Vector2(0, 65));
                 }

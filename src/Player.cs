@@ -98,6 +98,7 @@ namespace Centroid
         /// Facing values: 0 right, 1 left, 2 and 3 mean walking left or right while looking behind.
         /// </summary>
         int iFacing = 0;
+        public static class Direction { public const int Right = 0, Left = 1, UpRight = 2, UpLeft = 3; }
 
         public float ArmRotation
         {

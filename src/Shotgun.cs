@@ -60,7 +60,7 @@ namespace Centroid
                 muzzleSpray.particles.RemoveAt(0);
 
             base.Update(gt);
-            if (Facing == Direction.LEFT)
+            if (Facing == Player.Direction.Left)
             {
                 this.AnimatedSprite.Origin = new Vector2(18, 3);
                 // Facing left, the muzzle is 24 px back along the rotation, since the sprite is
@@ -110,7 +110,7 @@ namespace Centroid
                                 }
                                 // Facing left, the aim is turned by pi so the spray points back
                                 // the way the gun faces.
-                                v2Direction = (Facing == Direction.RIGHT)
+                                v2Direction = (Facing == Player.Direction.Right)
                                     ? new Vector2((float)Math.Cos(Rotation),
                                         (float)Math.Sin(Rotation))
                                     : new Vector2((float)Math.Cos(Rotation - MathHelper.Pi),
@@ -129,7 +129,7 @@ namespace Centroid
                                     shotgunbullets[j].Alive = true;
                                     shotgunbullets[j].Position = v2BulletPosition;
 
-                                    if (Facing == Direction.RIGHT)
+                                    if (Facing == Player.Direction.Right)
                                     {
                                         // The offset (j - 1) runs from -1 to 3, so the spread is
                                         // lopsided: with spreadAmount 0.05 the pellets fan from

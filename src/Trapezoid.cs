@@ -263,10 +263,10 @@ namespace Centroid
                 // With X 640, width 190, facing Left and 64 px tiles: 640 - 47 = 593, and the
                 // column is 9 - 1 + 2 = 10.
                 float feelerLeft = Position.X + (BoundingRectangle.Width/4*(int)TheDirection);
-                int feelerColumn = (int)Math.Floor(feelerLeft/(float)Level.Tile.Width) + (int)(TheDirection) + 2;
-                int feelerRow = (int)Math.Floor(Position.Y / (float)Level.Tile.Height) +1;
+                int feelerColumn = (int)Math.Floor(feelerLeft/(float)Tile.Width) + (int)(TheDirection) + 2;
+                int feelerRow = (int)Math.Floor(Position.Y / (float)Tile.Height) +1;
 
-                rect = new Rectangle(feelerColumn, feelerRow, Level.Tile.Width, Level.Tile.Height);
+                rect = new Rectangle(feelerColumn, feelerRow, Tile.Width, Tile.Height);
 
                 // A solid tile directly ahead turns the boss around and suspends seeking.
                 if (Level.GetCollision(feelerColumn - 1, feelerRow - 1) == TileCollision.Impassable || Level.GetCollision(feelerColumn - 1, feelerRow - 1) == TileCollision.Breakable)
