@@ -9,3 +9,6 @@ dotnet build examples/CamBamHost/CamBamHost.csproj
 dotnet build tests/CentroidPlugin.Tests/CentroidPlugin.Tests.csproj
 packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
 run mono "$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" tests/CentroidPlugin.Tests/bin/Debug/net48/CentroidPlugin.Tests.dll
+
+# The game (net10.0, a real MonoGame window under Xvfb; ALSOFT_DRIVERS=null lets OpenAL start with no sound card).
+ALSOFT_DRIVERS=null run dotnet test tests/Centroid.Tests
