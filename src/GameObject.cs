@@ -105,7 +105,7 @@ namespace Centroid
                         continue;
 
                     bool platform = collision == TileCollision.Platform || collision == TileCollision.MovingPlatform;
-                    if (platform || Math.Abs(depth.Y) < Math.Abs(depth.X))
+                    if (platform || Math.Abs(depth.Y) <= Math.Abs(depth.X))
                     {
                         // A platform is only landed on when the object was above it last frame.
                         if (platform && (previousBottom > tile.Top || depth.Y > 0))

@@ -53,16 +53,16 @@ namespace Centroid
                     }
                     if (Facing == 1)
                     {
-                        // Turns when the tile ahead is not solid or breakable, or the tile below
+                        // Turns when the tile ahead is solid or breakable, or the tile below
                         // it is empty.
-                        if (!(Level.GetCollision(x+1, y) == TileCollision.Impassable || Level.GetCollision(x+1, y) == TileCollision.Breakable) || Level.GetCollision(x + 1, y + 1) == TileCollision.Passable)//If there is no ground ahead of the enemy
+                        if ((Level.GetCollision(x+1, y) == TileCollision.Impassable || Level.GetCollision(x+1, y) == TileCollision.Breakable) || Level.GetCollision(x + 1, y + 1) == TileCollision.Passable)//If there is no ground ahead of the enemy
                         {
                             TheDirection = (Direction)(-1 * (int)TheDirection);//Reverse the enemies direction
                         }
                     }
                     if (Facing == 0)
                     {
-                        if (!(Level.GetCollision(x,y) == TileCollision.Impassable || Level.GetCollision(x, y) == TileCollision.Breakable) || Level.GetCollision(x, y + 1) == TileCollision.Passable)//If there is no ground ahead of the enemy
+                        if ((Level.GetCollision(x,y) == TileCollision.Impassable || Level.GetCollision(x, y) == TileCollision.Breakable) || Level.GetCollision(x, y + 1) == TileCollision.Passable)//If there is no ground ahead of the enemy
                         {
                             TheDirection = (Direction)(-1 * (int)TheDirection);//Reverse the enemies direction
                         }

@@ -232,9 +232,10 @@ namespace Centroid
             // top moves from 0 to 120 as TransitionAlpha goes from 0 to 1.
             banner.Update(gameTime, new Vector2(0, ScreenManager.Game.GraphicsDevice.Viewport.Height / 6 * TransitionAlpha));
 
-            // The timer counts milliseconds since LoadContent; at 3000 the screen starts its exit
-            // transition.
-            timer += gameTime.ElapsedGameTime.Milliseconds;
+            // The timer counts milliseconds while no screen (the intro) covers the banner; at 3000
+            // the screen starts its exit transition.
+            if (!coveredByOtherScreen)
+                timer += gameTime.ElapsedGameTime.Milliseconds;
             if (timer >= 3000)
                 ExitScreen();
         }

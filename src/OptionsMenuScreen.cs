@@ -312,14 +312,16 @@ namespace Centroid
                     break;
                 }
 
-                // The sign-in prompt is shown only when the last gamer is reached without a match;
-                // when no gamers are signed in at all, the loop does not run and nothing is shown.
+                // The sign-in prompt is shown when the last gamer is reached without a match, or
+                // below when no gamers are signed in at all.
                 if (gamer == SignedInGamer.SignedInGamers.Last())
                 {
                     GamerNotSignedIn();
                 }
 
             }
+            if (SignedInGamer.SignedInGamers.Count == 0)
+                GamerNotSignedIn();
 
         }
 

@@ -390,6 +390,8 @@ namespace Centroid
                             return;
                         }
                     }
+                    if (Gamer.SignedInGamers.Count == 0)
+                        GamerNotSignedIn(null);
                 }
             }
             if (input.IsMenuCancel(ControllingPlayer, out player))
@@ -461,7 +463,7 @@ namespace Centroid
         /// <param name="gamer">Gamer object</param>
         private void GamerNotSignedIn(SignedInGamer gamer)
         {
-            if (!gamer.IsGuest)
+            if (gamer == null || !gamer.IsGuest)
             {
                 messagebox = new MessageBoxScreen("Player must be signed in to a profile to save game\nWould you like to sign in?");
                 messagebox.Accepted += new EventHandler<PlayerIndexEventArgs>(SignInProfileAccepted);

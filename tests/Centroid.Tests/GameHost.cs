@@ -31,6 +31,11 @@ namespace Centroid.Tests
         static ExceptionDispatchInfo startFailure;
 
         /// <summary>
+        /// The screen stack as the game started it, before any test ran.
+        /// </summary>
+        internal static GameScreen[] StartScreens;
+
+        /// <summary>
         /// Saves go to a temporary folder, never the user's. The game reads Content/... from the working directory:
         /// dotnet test runs the tests in their output folder, and other runners are put there too.
         /// </summary>
@@ -49,6 +54,7 @@ namespace Centroid.Tests
             {
                 game = new CentroidGame();
                 game.RunOneFrame(); // the first frame initialises the game: device, components, content
+                StartScreens = game.Screens().GetScreens();
             }
             catch (Exception e)
             {
