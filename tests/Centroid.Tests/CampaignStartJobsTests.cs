@@ -16,15 +16,14 @@ namespace Centroid.Tests
     /// </summary>
     public class CampaignStartJobsTests
     {
-        static readonly string saves = Path.Combine(Environment.GetEnvironmentVariable("CENTROID_SAVE_DIR"), "Centroid");
 
         /// <summary>
         /// No save files, and the game's storage device chosen (or none, as when nobody signed in).
         /// </summary>
         static StorageDevice Storage(CentroidGame game, bool chosen)
         {
-            if (Directory.Exists(saves))
-                Directory.Delete(saves, true);
+            if (Directory.Exists(GameHost.Saves))
+                Directory.Delete(GameHost.Saves, true);
             CentroidGame.deviceManager = new StorageDeviceManager(game);
             if (chosen)
                 CentroidGame.deviceManager.PromptForDevice();
@@ -130,7 +129,7 @@ namespace Centroid.Tests
                 Assert.IsType<LevelBannerScreen>(Top(game));
                 Assert.False(GamePlayScreen.bTutorial);
                 Assert.Equal(1, Campaign.LevelCount); // file 0
-                using (Stream file = File.OpenRead(Path.Combine(saves, "CampaignGameSave.sav")))
+                using (Stream file = File.OpenRead(Path.Combine(GameHost.Saves, "CampaignGameSave.sav")))
                 {
                     SaveGameData saved = (SaveGameData)new XmlSerializer(typeof(SaveGameData)).Deserialize(file);
                     Assert.True(saved._tutorialCompleted);
@@ -197,7 +196,7 @@ namespace Centroid.Tests
                 Campaign.LevelCount = 3;
                 GamePlayScreen.bTutorial = false;
                 Campaign.SaveGame(null); // kept in memory only
-                Assert.False(Directory.Exists(saves));
+                Assert.False(Directory.Exists(GameHost.Saves));
                 Campaign.LevelCount = 7;
                 Campaign.LoadGame(null);
                 Assert.Equal(4, Campaign.LevelCount);

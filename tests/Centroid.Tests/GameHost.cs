@@ -48,6 +48,14 @@ namespace Centroid.Tests
             Directory.SetCurrentDirectory(AppContext.BaseDirectory);
         }
 
+        /// <summary>
+        /// The game's save container: the folder the storage stand-in opens for "Centroid".
+        /// </summary>
+        public static string Saves
+        {
+            get { return Path.Combine(Environment.GetEnvironmentVariable("CENTROID_SAVE_DIR"), "Centroid"); }
+        }
+
         static void Loop()
         {
             try

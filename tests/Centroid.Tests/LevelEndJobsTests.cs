@@ -16,15 +16,14 @@ namespace Centroid.Tests
     /// </summary>
     public class LevelEndJobsTests
     {
-        static readonly string Saves = Path.Combine(Environment.GetEnvironmentVariable("CENTROID_SAVE_DIR"), "Centroid");
 
         /// <summary>
         /// No save files; the local device chosen.
         /// </summary>
         static StorageDevice CleanDevice()
         {
-            if (Directory.Exists(Saves))
-                Directory.Delete(Saves, true);
+            if (Directory.Exists(GameHost.Saves))
+                Directory.Delete(GameHost.Saves, true);
             CentroidGame.deviceManager.PromptForDevice();
             return CentroidGame.deviceManager.Device;
         }
@@ -91,7 +90,7 @@ namespace Centroid.Tests
                 scores.LoadScores(CentroidGame.deviceManager.Device);
                 LevelScore saved = scores.Scores[2];
                 Assert.Equal((bonuses, "Normal", 2, 0), (saved.score, saved.difficulty, saved.minutes, saved.seconds));
-                using (Stream file = File.OpenRead(Path.Combine(Saves, "CampaignGameSave.sav")))
+                using (Stream file = File.OpenRead(Path.Combine(GameHost.Saves, "CampaignGameSave.sav")))
                 {
                     SaveGameData campaign = (SaveGameData)new XmlSerializer(typeof(SaveGameData)).Deserialize(file);
                     Assert.Equal((2, bonuses), (campaign._levelIndex, campaign._score)); // Continue offers the next
@@ -230,12 +229,12 @@ namespace Centroid.Tests
                 list.AddScore(new LevelScore("Hard", 900, TimeSpan.FromSeconds(80)), 3);
                 list.SaveScores(device);
                 Assert.Equal(0, list.Scores[3].score); // no campaign save: nothing kept
-                Assert.False(File.Exists(Path.Combine(Saves, "LevelScores.sav")));
+                Assert.False(File.Exists(Path.Combine(GameHost.Saves, "LevelScores.sav")));
 
                 Campaign.SaveGame(device);
                 list.LoadScores(device); // no score file yet: one empty slot per level is written
                 Assert.Equal(30, list.Scores.Count);
-                Assert.True(File.Exists(Path.Combine(Saves, "LevelScores.sav")));
+                Assert.True(File.Exists(Path.Combine(GameHost.Saves, "LevelScores.sav")));
                 list.AddScore(new LevelScore("Normal", 500, TimeSpan.FromSeconds(125)), 3);
                 list.AddScore(new LevelScore("Hard", 300, TimeSpan.FromSeconds(150)), 3);
                 list.AddScore(new LevelScore("Easy", 400, TimeSpan.FromSeconds(90)), 3);

@@ -16,7 +16,6 @@ namespace Centroid.Tests
     /// </summary>
     public class MenuJobsTests
     {
-        static readonly string SaveDir = Path.Combine(Environment.GetEnvironmentVariable("CENTROID_SAVE_DIR"), "Centroid");
         static readonly string[] SaveFiles = { "CampaignGameSave.sav", "LevelScores.sav", "HighScores.sav" };
 
         /// <summary>
@@ -30,7 +29,7 @@ namespace Centroid.Tests
             foreach (StorageDeviceManager m in game.Components.OfType<StorageDeviceManager>().ToList())
                 game.Components.Remove(m);
             CentroidGame.deviceManager = new StorageDeviceManager(game);
-            foreach (string f in SaveFiles.Select(f => Path.Combine(SaveDir, f)).Where(File.Exists))
+            foreach (string f in SaveFiles.Select(f => Path.Combine(GameHost.Saves, f)).Where(File.Exists))
                 File.Delete(f);
             Campaign.data = new SaveGameData();
             Campaign.levelScores = new LevelScoreList();
@@ -214,7 +213,7 @@ namespace Centroid.Tests
                 Press(screens, Keys.Left);
                 Assert.Equal(PlayerColor.Turquoise, OptionsMenuScreen.thePlayerColor);
                 Campaign.SaveGame(device);
-                Assert.Contains("<_color>Turquoise</_color>", File.ReadAllText(Path.Combine(SaveDir, SaveFiles[0])));
+                Assert.Contains("<_color>Turquoise</_color>", File.ReadAllText(Path.Combine(GameHost.Saves, SaveFiles[0])));
 
                 Press(screens, Keys.Down);
                 Press(screens, Keys.Enter);
@@ -231,7 +230,7 @@ namespace Centroid.Tests
                 Press(screens, Keys.Enter, 15); // Delete Save Data
                 Assert.IsType<MessageBoxScreen>(Top(screens));
                 Press(screens, Keys.Enter, 45);
-                Assert.DoesNotContain(SaveFiles, f => File.Exists(Path.Combine(SaveDir, f)));
+                Assert.DoesNotContain(SaveFiles, f => File.Exists(Path.Combine(GameHost.Saves, f)));
                 Assert.IsType<TitleScreen>(Assert.Single(screens.GetScreens()));
             });
         }

@@ -43,8 +43,7 @@ namespace Centroid.Tests
                 OptionsMenuScreen.thePlayerColor = PlayerColor.Cyan;
                 GamePlayScreen.bTutorial = false;
                 Campaign.SaveGame(device);
-                Assert.True(File.Exists(Path.Combine(Environment.GetEnvironmentVariable("CENTROID_SAVE_DIR"),
-                                                     "Centroid", "CampaignGameSave.sav")));
+                Assert.True(File.Exists(Path.Combine(GameHost.Saves, "CampaignGameSave.sav")));
                 Assert.True(Campaign.FileExists(device));
 
                 Campaign.data = new SaveGameData();
