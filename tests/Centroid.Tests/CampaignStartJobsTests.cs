@@ -16,20 +16,6 @@ namespace Centroid.Tests
     /// </summary>
     public class CampaignStartJobsTests
     {
-
-        /// <summary>
-        /// No save files, and the game's storage device chosen (or none, as when nobody signed in).
-        /// </summary>
-        static StorageDevice Storage(CentroidGame game, bool chosen)
-        {
-            if (Directory.Exists(GameHost.Saves))
-                Directory.Delete(GameHost.Saves, true);
-            CentroidGame.deviceManager = new StorageDeviceManager(game);
-            if (chosen)
-                CentroidGame.deviceManager.PromptForDevice();
-            return CentroidGame.deviceManager.Device;
-        }
-
         static void Press(CentroidGame game, Keys key, int frames = 30)
         {
             game.Screens().Input(new KeyboardState(key));
@@ -70,7 +56,7 @@ namespace Centroid.Tests
             GameHost.Run(game =>
             {
                 ScreenManager screens = game.ClearScreens();
-                Storage(game, chosen: false); // the player turned down signing in at the title
+                game.ClearSaves(chosen: false); // the player turned down signing in at the title
                 screens.AddScreen(new MainMenuScreen(), PlayerIndex.One);
                 game.Frames(30);
                 Press(game, Keys.Enter); // Play Campaign
@@ -106,7 +92,7 @@ namespace Centroid.Tests
             GameHost.Run(game =>
             {
                 ScreenManager screens = game.ClearScreens();
-                Storage(game, chosen: true);
+                game.ClearSaves(chosen: true);
                 Tutorial.Create(game.Content); // a new campaign on Normal, as its menu starts it
                 Campaign.Create("Normal");
                 Campaign.InitializeGame(CentroidGame.deviceManager.Device);
@@ -145,7 +131,7 @@ namespace Centroid.Tests
             GameHost.Run(game =>
             {
                 ScreenManager screens = game.ClearScreens();
-                StorageDevice device = Storage(game, chosen: true);
+                StorageDevice device = game.ClearSaves(chosen: true);
                 // Saved on Hard at the start of level 2 (file 1), with level 3 reached before; a best score on level 3.
                 Campaign.Create("Hard");
                 Campaign.data = new SaveGameData { _maxlevelIndex = 1 };
@@ -190,7 +176,7 @@ namespace Centroid.Tests
             GameHost.Run(game =>
             {
                 ScreenManager screens = game.ClearScreens();
-                Storage(game, chosen: false);
+                game.ClearSaves(chosen: false);
                 Campaign.Create("Easy");
                 Campaign.data = new SaveGameData();
                 Campaign.LevelCount = 3;
@@ -202,7 +188,7 @@ namespace Centroid.Tests
                 Assert.Equal(4, Campaign.LevelCount);
                 Assert.True(Campaign.data._tutorialCompleted);
 
-                StorageDevice device = Storage(game, chosen: true);
+                StorageDevice device = game.ClearSaves(chosen: true);
                 Campaign.LoadGame(device); // no save file: nothing changes
                 Assert.Equal(4, Campaign.LevelCount);
                 screens.AddScreen(new CampaignMenuScreen(), PlayerIndex.One);

@@ -6,6 +6,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Storage;
 using Xunit;
 
 // The game keeps its state in statics (Campaign, Tutorial, CentroidGame) and runs one GraphicsDevice: no two
@@ -54,6 +55,20 @@ namespace Centroid.Tests
         public static string Saves
         {
             get { return Path.Combine(Environment.GetEnvironmentVariable("CENTROID_SAVE_DIR"), "Centroid"); }
+        }
+
+        /// <summary>
+        /// No save files, and a new storage device manager with the local device chosen (or none, as when nobody
+        /// signed in).
+        /// </summary>
+        public static StorageDevice ClearSaves(this CentroidGame game, bool chosen)
+        {
+            if (Directory.Exists(Saves))
+                Directory.Delete(Saves, true);
+            CentroidGame.deviceManager = new StorageDeviceManager(game);
+            if (chosen)
+                CentroidGame.deviceManager.PromptForDevice();
+            return CentroidGame.deviceManager.Device;
         }
 
         static void Loop()

@@ -16,18 +16,6 @@ namespace Centroid.Tests
     /// </summary>
     public class LevelEndJobsTests
     {
-
-        /// <summary>
-        /// No save files; the local device chosen.
-        /// </summary>
-        static StorageDevice CleanDevice()
-        {
-            if (Directory.Exists(GameHost.Saves))
-                Directory.Delete(GameHost.Saves, true);
-            CentroidGame.deviceManager.PromptForDevice();
-            return CentroidGame.deviceManager.Device;
-        }
-
         /// <summary>
         /// The player in level file `file` of a saved Normal campaign, loaded as LoadingScreen.LoadNextLevel
         /// loads it (gameplay screen, save, level) and without its banner.
@@ -35,7 +23,7 @@ namespace Centroid.Tests
         static ScreenManager Play(CentroidGame game, int file)
         {
             ScreenManager screens = game.ClearScreens();
-            StorageDevice device = CleanDevice();
+            StorageDevice device = game.ClearSaves(true);
             Campaign.data = new SaveGameData();
             Campaign.levelScores = new LevelScoreList();
             Campaign.Create("Normal");
@@ -224,7 +212,7 @@ namespace Centroid.Tests
         {
             GameHost.Run(game =>
             {
-                StorageDevice device = CleanDevice();
+                StorageDevice device = game.ClearSaves(true);
                 LevelScoreList list = new LevelScoreList();
                 list.AddScore(new LevelScore("Hard", 900, TimeSpan.FromSeconds(80)), 3);
                 list.SaveScores(device);
