@@ -174,12 +174,9 @@ namespace Centroid
                                 Campaign.levelScores.AddScore(new LevelScore(Campaign.Difficulty, iTotalScore, GamePlayScreen.hud.time), Campaign.LevelCount-1);
                                 Campaign.levelScores.SaveScores(CentroidGame.deviceManager.Device);
 
-                                if (iTotalScore >= prevLevelScore)
-                                {
-                                    // Only the gain over the earlier best for this level goes into
-                                    // the campaign score: a previous 3000 and now 3500 adds 500.
-                                    Campaign.Score += iTotalScore - prevLevelScore;
-                                }
+                                // The campaign score adds this level's kept best to the levels
+                                // before it: a previous 3000 and now 2500 still adds 3000.
+                                Campaign.Score += Math.Max(iTotalScore, prevLevelScore);
 
                                 if (Guide.IsTrialMode && Campaign.LevelCount >= 5)
                                 {

@@ -54,7 +54,7 @@ namespace Centroid.Tests
         }
 
         [Fact]
-        public void Job10_the_tally_counts_the_bonuses_the_level_score_and_campaign_are_saved_and_the_next_level_opens()
+        public void Job10_the_tally_counts_the_bonuses_the_level_score_and_campaign_are_saved_the_next_level_opens_and_a_replay_keeps_the_best()
         {
             GameHost.Run(game =>
             {
@@ -82,6 +82,24 @@ namespace Centroid.Tests
                 {
                     SaveGameData campaign = (SaveGameData)new XmlSerializer(typeof(SaveGameData)).Deserialize(file);
                     Assert.Equal((2, bonuses), (campaign._levelIndex, campaign._score)); // Continue offers the next
+                }
+
+                // Replays of this level, better then worse: the campaign keeps the level's best.
+                foreach (int kills in new[] { 540, 0 })
+                {
+                    screens = game.ClearScreens();
+                    screens.AddScreen(new GamePlayScreen(false), PlayerIndex.One);
+                    Campaign.LevelCount = 1;
+                    Campaign.instance.LoadNextLevel(game.Services);
+                    level = Campaign.Level;
+                    level.ShardScore = 75;
+                    level.KillScore = kills;
+                    FinishLevel(game, screens, TimeSpan.FromMinutes(2));
+                    game.Frames(275);
+                    screens.Input(new KeyboardState(Keys.Enter)); // skips the count
+                    FramesUntil(game, () => Campaign.Level != level, 150);
+                    using (Stream file = File.OpenRead(Path.Combine(GameHost.Saves, "CampaignGameSave.sav")))
+                        Assert.Equal(bonuses + 500, ((SaveGameData)new XmlSerializer(typeof(SaveGameData)).Deserialize(file))._score);
                 }
             });
         }

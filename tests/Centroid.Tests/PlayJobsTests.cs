@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
@@ -188,6 +190,36 @@ namespace Centroid.Tests
                 Assert.False(centroid.Alive);
                 Assert.Equal(TileCollision.Passable, level.tiles[3, 2].Collision);
                 Assert.Contains(level.explosions, e => e.Position == new Vector2(128 + 23, 144 - 60 + 30)); // the barrel's
+            });
+        }
+
+        [Fact]
+        public void Every_shipped_barrel_stays_put_through_2s_of_play_with_nobody_near()
+        {
+            GameHost.Run(game =>
+            {
+                foreach (string difficulty in new[] { "Easy", "Normal", "Hard" })
+                {
+                    ScreenManager screens = game.ClearScreens();
+                    Campaign.data = new SaveGameData();
+                    Campaign.Create(difficulty);
+                    screens.AddScreen(new GamePlayScreen(false), PlayerIndex.One);
+                    for (int n = 0; n < 30; n++)
+                    {
+                        string path = $"Content/Levels/{difficulty}/{n}.txt";
+                        if (!File.ReadAllText(path).Contains('b'))
+                            continue;
+                        Campaign.LevelCount = n - 1;
+                        Campaign.instance.LoadNextLevel(game.Services);
+                        List<Item> items = (List<Item>)typeof(Level).GetField("items", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Campaign.Level);
+                        NukeBarrel[] barrels = items.OfType<NukeBarrel>().ToArray();
+                        game.Frames(1);
+                        for (int i = 0; i < 120; i++) // 2 s more of play, undrawn
+                            Campaign.instance.Update(Frame, game.Services);
+                        Assert.All(barrels, b => Assert.True(b.Alive, path + ": a barrel went off"));
+                        Assert.True(Campaign.Level.Player.Alive);
+                    }
+                }
             });
         }
 
