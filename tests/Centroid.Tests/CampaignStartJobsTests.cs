@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Xml.Serialization;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Storage;
@@ -115,13 +114,10 @@ namespace Centroid.Tests
                 Assert.IsType<LevelBannerScreen>(Top(game));
                 Assert.False(GamePlayScreen.bTutorial);
                 Assert.Equal(1, Campaign.LevelCount); // file 0
-                using (Stream file = File.OpenRead(Path.Combine(GameHost.Saves, "CampaignGameSave.sav")))
-                {
-                    SaveGameData saved = (SaveGameData)new XmlSerializer(typeof(SaveGameData)).Deserialize(file);
-                    Assert.True(saved._tutorialCompleted);
-                    Assert.Equal(-1, saved._levelIndex); // Continue offers level 1
-                    Assert.Equal("Normal", saved._difficulty);
-                }
+                SaveGameData saved = GameHost.SavedCampaign();
+                Assert.True(saved._tutorialCompleted);
+                Assert.Equal(-1, saved._levelIndex); // Continue offers level 1
+                Assert.Equal("Normal", saved._difficulty);
             });
         }
 

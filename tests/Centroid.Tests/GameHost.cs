@@ -5,6 +5,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
 using System.Threading;
+using System.Xml.Serialization;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Storage;
 using Xunit;
@@ -55,6 +56,15 @@ namespace Centroid.Tests
         public static string Saves
         {
             get { return Path.Combine(Environment.GetEnvironmentVariable("CENTROID_SAVE_DIR"), "Centroid"); }
+        }
+
+        /// <summary>
+        /// The campaign save as the game last wrote it.
+        /// </summary>
+        public static SaveGameData SavedCampaign()
+        {
+            using (Stream file = File.OpenRead(Path.Combine(Saves, "CampaignGameSave.sav")))
+                return (SaveGameData)new XmlSerializer(typeof(SaveGameData)).Deserialize(file);
         }
 
         /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Xml.Serialization;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
@@ -78,11 +77,8 @@ namespace Centroid.Tests
                 scores.LoadScores(CentroidGame.deviceManager.Device);
                 LevelScore saved = scores.Scores[2];
                 Assert.Equal((bonuses, "Normal", 2, 0), (saved.score, saved.difficulty, saved.minutes, saved.seconds));
-                using (Stream file = File.OpenRead(Path.Combine(GameHost.Saves, "CampaignGameSave.sav")))
-                {
-                    SaveGameData campaign = (SaveGameData)new XmlSerializer(typeof(SaveGameData)).Deserialize(file);
-                    Assert.Equal((2, bonuses), (campaign._levelIndex, campaign._score)); // Continue offers the next
-                }
+                SaveGameData campaign = GameHost.SavedCampaign();
+                Assert.Equal((2, bonuses), (campaign._levelIndex, campaign._score)); // Continue offers the next
 
                 // Replays of this level, better then worse: the campaign keeps the level's best.
                 foreach (int kills in new[] { 540, 0 })
@@ -98,8 +94,7 @@ namespace Centroid.Tests
                     game.Frames(275);
                     screens.Input(new KeyboardState(Keys.Enter)); // skips the count
                     FramesUntil(game, () => Campaign.Level != level, 150);
-                    using (Stream file = File.OpenRead(Path.Combine(GameHost.Saves, "CampaignGameSave.sav")))
-                        Assert.Equal(bonuses + 500, ((SaveGameData)new XmlSerializer(typeof(SaveGameData)).Deserialize(file))._score);
+                    Assert.Equal(bonuses + 500, GameHost.SavedCampaign()._score);
                 }
             });
         }
