@@ -421,12 +421,6 @@ namespace Centroid
             {
                 IToPolylines p = o as IToPolylines;
 
-                // add arc points
-                var pl = new PointList();
-
-                // new polyline
-                Polyline newP = new Polyline();
-
                 if (p != null)
                 {
                     foreach (Polyline p2 in p.ConvertToPolylines(true))
@@ -449,6 +443,13 @@ namespace Centroid
                         {
                             // Fallback when flattening throws: each vertex is swept through 100
                             // points around the centre of its arc.
+
+                            // add arc points
+                            var pl = new PointList();
+
+                            // new polyline
+                            Polyline newP = new Polyline();
+
                             for (int i = 0; i < p2.Points.Count; i++)
                             {
                                 PolylineItem pi = p2.Points[i];
@@ -466,11 +467,20 @@ namespace Centroid
                                 double centerX = 0.0;
                                 double centerY = 0.0;
 
-                                // Without an Arc sub-primitive the centre stays at the origin.
+                                // Without an Arc sub-primitive a bulge segment takes its centre from the
+                                // chord to the next point; a straight one keeps the origin, which its
+                                // zero increment makes harmless.
                                 if (a != null)
                                 {
                                     centerX = a.Point.X;
                                     centerY = a.Point.Y;
+                                }
+                                else if (pi.Bulge != 0)
+                                {
+                                    Point3F next = p2.Points[(i + 1) % p2.Points.Count].Point;
+                                    double offset = (1 - pi.Bulge * pi.Bulge) / (4 * pi.Bulge);
+                                    centerX = (cent.X + next.X) / 2 - (next.Y - cent.Y) * offset;
+                                    centerY = (cent.Y + next.Y) / 2 + (next.X - cent.X) * offset;
                                 }
 
                                 double deltaX = cent.X - centerX;

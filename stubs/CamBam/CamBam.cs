@@ -159,6 +159,7 @@ namespace CamBam.CAD
         }
 
         // A copy with each bulge segment replaced by points on its arc, no farther than tolerance from it.
+        // A bulge on a segment whose ends coincide has no arc to flatten, and is refused.
         public Polyline RemoveArcs(double tolerance)
         {
             var result = new Polyline { Closed = Closed };
@@ -172,6 +173,10 @@ namespace CamBam.CAD
                 }
                 Point3F c = Centre(i);
                 double radius = Math.Sqrt((start.X - c.X) * (start.X - c.X) + (start.Y - c.Y) * (start.Y - c.Y));
+                if (radius == 0)
+                {
+                    throw new InvalidOperationException("Segment " + i + " has a bulge but no length.");
+                }
                 double sweep = 4 * Math.Atan(Points[i].Bulge);
                 double startAngle = Math.Atan2(start.Y - c.Y, start.X - c.X);
                 int steps = (int)Math.Ceiling(Math.Abs(sweep) / (2 * Math.Acos(1 - tolerance / radius)));

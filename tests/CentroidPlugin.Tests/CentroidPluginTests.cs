@@ -37,8 +37,8 @@ public class CentroidPluginTests
         return outline;
     }
 
-    // Selects the outlines alone in an empty drawing, clicks, and returns the points added.
-    static List<Point3F> Click(ToolStripItem item, params Polyline[] selection)
+    // Selects the entities alone in an empty drawing, clicks, and returns the points added.
+    static List<Point3F> Click(ToolStripItem item, params object[] selection)
     {
         Ui.CADFileTree.CADFile.Clear();
         Ui.ActiveView.SelectedEntities.Clear();
@@ -92,5 +92,23 @@ public class CentroidPluginTests
         Point3F centroid = Click(MenuItem, halfDisc).Single();
         Assert.Equal(4 / (3 * Math.PI), centroid.X, 4);
         Assert.Equal(0, centroid.Y, 4);
+    }
+
+    // One entity drawn as several outlines, as a region converts to its boundary and its holes.
+    class Region : IToPolylines
+    {
+        public Polyline[] Outlines;
+        public Polyline[] ConvertToPolylines(bool join) => Outlines;
+    }
+
+    [Fact]
+    public void OutlinesOfOneEntityThatCannotBeFlattenedAreEachSampledOnTheirOwn()
+    {
+        // A bulge on a segment of no length makes RemoveArcs throw for both outlines.
+        Polyline square = Outline(-2, -2, 2, -2, 2, -2, 2, 2, -2, 2), hole = Outline(0, 0, 2, 0, 2, 0, 2, 2, 0, 2);
+        square.Points[1].Bulge = hole.Points[1].Bulge = 1;
+        Point3F centroid = Click(MenuItem, new Region { Outlines = new[] { square, hole } }).Single();
+        Assert.Equal(-1 / 3.0, centroid.X, 6);
+        Assert.Equal(-1 / 3.0, centroid.Y, 6);
     }
 }
