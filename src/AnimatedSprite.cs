@@ -108,9 +108,8 @@ namespace Centroid
             get
             { return iCurrentFrame; }
 
-            // The clamp allows the value to equal iFrameCount, one past the last frame; Update
-            // wraps it back with its modulo.
-            set { iCurrentFrame = (int)MathHelper.Clamp((float)value, 0, iFrameCount); }
+            // The clamp keeps the value within the strip, from the first frame to the last.
+            set { iCurrentFrame = (int)MathHelper.Clamp((float)value, 0, iFrameCount - 1); }
         }
 
         public int FrameCount
@@ -191,9 +190,7 @@ namespace Centroid
         public Vector2 Position
         {
             get { return v2Position; }
-            // The incoming value is ignored; the position is rebuilt from X and Y, so those must
-            // be set first.
-            set { v2Position = new Vector2(iScreenX, iScreenY); }
+            set { v2Position = value; }
         }
 
         public Vector2 Origin

@@ -21,7 +21,7 @@ namespace Centroid
         /// </summary>
         private Gruboid[] grubs = new Gruboid[10];
         private Acid[] acid = new Acid[iAcidCount];
-        private Random rnd;
+        private Random rnd = new Random();
         private float seekingTimer, spitTimer;
         private const int iAcidCount = 1;
         private float fTimer;
@@ -62,10 +62,6 @@ namespace Centroid
             base.Update(gameTime);
             spitTimer += gameTime.ElapsedGameTime.Milliseconds;
             fTimer += gameTime.ElapsedGameTime.Milliseconds;
-
-            // Seeded from frame time, which is often the same value every frame, so the numbers
-            // repeat across frames.
-            rnd = new Random(gameTime.ElapsedGameTime.Milliseconds);
 
             // Mouth offsets differ by facing so missiles start at the front of the 128-px-wide
             // sprite.

@@ -475,7 +475,8 @@ namespace Centroid
             // Blocks the calling thread until the storage container is open.
             result.AsyncWaitHandle.WaitOne();
             string filename = "CampaignGameSave.sav";
-            container = device.EndOpenContainer(result);
+            // using lets the container and file go on every way out, a failed read or write too.
+            using StorageContainer opened = container = device.EndOpenContainer(result);
             result.AsyncWaitHandle.Close();
             
             data._levelIndex = levelIndex;
@@ -499,7 +500,7 @@ namespace Centroid
             data._tutorialCompleted = !GamePlayScreen.bTutorial;
 
             // CreateFile replaces any earlier save with the same name.
-            Stream stream = container.CreateFile(filename);
+            using Stream stream = container.CreateFile(filename);
 
             // Convert the object to XML data and put it in the stream
             XmlSerializer serializer = new XmlSerializer(typeof(SaveGameData));
@@ -526,7 +527,8 @@ namespace Centroid
 
             result.AsyncWaitHandle.WaitOne();
 
-            container = device.EndOpenContainer(result);
+            // using lets the container and file go on every way out, a failed read or write too.
+            using StorageContainer opened = container = device.EndOpenContainer(result);
             
             result.AsyncWaitHandle.Close();
 
@@ -542,7 +544,7 @@ namespace Centroid
             }
 
             // Open the file.
-            Stream stream = container.OpenFile(filename, FileMode.Open);
+            using Stream stream = container.OpenFile(filename, FileMode.Open);
 
             // Read the data from the file.
             XmlSerializer serializer = new XmlSerializer(typeof(SaveGameData));

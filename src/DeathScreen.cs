@@ -69,6 +69,11 @@ namespace Centroid
             base.LoadContent();
         }
 
+        public override void UnloadContent()
+        {
+            renderScreen.Dispose();
+        }
+
         public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)
         {
             // While fading in, TransitionAlpha below 1 scales the prompt's Y up, so it slides up;

@@ -140,7 +140,7 @@ namespace Centroid
         {
             Update(true, true, gameTime);
 
-            if (bAlive)
+            if (bAlive || eCurState == State.Spawn)
             {
                 if (bAlive)
                 {
@@ -230,9 +230,9 @@ namespace Centroid
                 targetColor = Color.Transparent;
 
             color.R -= (byte)(targetColor.R - color.R);
-            color.G -= (byte)(targetColor.R - color.R);
-            color.B -= (byte)(targetColor.R - color.R);
-            color.A -= (byte)(targetColor.R - color.R);
+            color.G -= (byte)(targetColor.G - color.G);
+            color.B -= (byte)(targetColor.B - color.B);
+            color.A -= (byte)(targetColor.A - color.A);
      }
 
 

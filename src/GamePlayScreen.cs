@@ -73,6 +73,7 @@ namespace Centroid
 
         public override void UnloadContent()
         {
+            spriteBatch.Dispose();
             base.UnloadContent();
         }
         #endregion

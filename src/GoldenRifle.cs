@@ -14,7 +14,7 @@ namespace Centroid
     class GoldenRifle :Weapon
     {
         ParticleEmitter muzzleSpray;
-        Random rand;
+        Random rand = new Random();
         /// <summary>
         /// Zero makes the random spread always 0, so shots follow the rotation exactly.
         /// </summary>
@@ -82,9 +82,6 @@ namespace Centroid
                         {
                             if (iBulletsInClip > 0)
                             {
-                                // A new Random per shot is time-seeded; with a spread of zero its
-                                // value has no effect.
-                                rand = new Random();
                                 Timer = 0;
                                 bullet.Alive = true;
                                 iBulletsInClip -= 1;

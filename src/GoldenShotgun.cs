@@ -129,17 +129,17 @@ namespace Centroid
 
                                     if (Facing == 0)
                                     {
-                                        // Pellet angles run from -1 to +4 times 0.04 radians
-                                        // around the aim, so the fan is lopsided, e.g. -0.04 to
-                                        // +0.16.
+                                        // Pellet angles run from -2.5 to +2.5 times 0.04 radians
+                                        // around the aim, so the fan is centred on it: -0.1 to
+                                        // +0.1.
                                         shotgunbullets[j].Rotation = Rotation + 
-                                            ((j-1) * spreadAmount);
+                                            ((j-2.5f) * spreadAmount);
                                         // As with grenades, speed is scaled by frame time, so a
                                         // longer frame gives faster pellets.
                                         shotgunbullets[j].Velocity =
                                             new Vector2(
-                                            (float)Math.Cos((double)(Rotation + ((j-1) * spreadAmount))),
-                                            (float)Math.Sin((double)(Rotation + ((j-1) * spreadAmount)))) *
+                                            (float)Math.Cos((double)(Rotation + ((j-2.5f) * spreadAmount))),
+                                            (float)Math.Sin((double)(Rotation + ((j-2.5f) * spreadAmount)))) *
                                             MuzzleVelocity * e;
                                     }
                                     else
@@ -147,11 +147,11 @@ namespace Centroid
                                         // Subtracting pi reverses each pellet for the mirrored
                                         // facing while keeping the same spread offsets.
                                         shotgunbullets[j].Rotation = Rotation + 
-                                            ((j-1) * spreadAmount) - MathHelper.Pi;
+                                            ((j-2.5f) * spreadAmount) - MathHelper.Pi;
                                         shotgunbullets[j].Velocity =
                                             new Vector2(
-                                            (float)Math.Cos((double)(Rotation + ((j-1) * spreadAmount) - MathHelper.Pi)),
-                                            (float)Math.Sin((double)(Rotation + ((j-1) * spreadAmount) - MathHelper.Pi))) *
+                                            (float)Math.Cos((double)(Rotation + ((j-2.5f) * spreadAmount) - MathHelper.Pi)),
+                                            (float)Math.Sin((double)(Rotation + ((j-2.5f) * spreadAmount) - MathHelper.Pi))) *
                                             MuzzleVelocity * e;
                                     }
                                 }

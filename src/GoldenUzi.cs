@@ -21,7 +21,7 @@ namespace Centroid
         /// </summary>
         const float spreadAmount = 0f;
         ParticleEmitter muzzleSpray;
-        Random rand;
+        Random rand = new Random();
         float ftimer;
         #endregion
         #region Constructors
@@ -89,7 +89,6 @@ namespace Centroid
                     {
                         if (iBulletsInClip > 0)
                         {
-                            rand = new Random();
                             Timer = 0;
                             b.Alive = true;
                             

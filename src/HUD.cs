@@ -118,9 +118,8 @@ namespace Centroid
                 // Remove HUD bullets if the clip reloads
                 if (lBulletsInClip.Count > iBulletsInClip)
                     lBulletsInClip.RemoveAt(iBulletsInClip);
-                // Each frame appends one icon per round in the clip, so the list keeps growing
-                // while Draw reads only the first iBulletsInClip entries.
-                for (int i = 0; i < iBulletsInClip; ++i)
+                // Icons are appended only up to one per round in the clip, which Draw reads.
+                for (int i = lBulletsInClip.Count; i < iBulletsInClip; ++i)
                     lBulletsInClip.Add(player.CurWeapon.HUDBullet);
                 weaponName = player.CurWeapon.Name;
                 // Icons wider than 5 pixels are spaced 20 apart, narrower ones 15.
@@ -146,8 +145,9 @@ namespace Centroid
                 f = Color.Black;
             else
                 f = Color.White;
-            sb.Begin(SpriteSortMode.Texture, BlendState.AlphaBlend);
-            // The effect pass must be applied after Begin so it affects this batch of panels.
+            sb.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
+            // The effect pass must be applied after Begin, in an immediate batch, so it affects
+            // this batch of panels.
             fade.Parameters["titlescreen"].SetValue(false);
             fade.CurrentTechnique.Passes[0].Apply();
 

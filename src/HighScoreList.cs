@@ -77,14 +77,15 @@ namespace Centroid
             string fileName = "HighScores.sav";
 
             // Get the StorageContainer.
-            StorageContainer container = device.EndOpenContainer(result);
+            // using lets the container and file go on every way out, a failed read or write too.
+            using StorageContainer container = device.EndOpenContainer(result);
 
 
             // Close the wait handle.
             result.AsyncWaitHandle.Close();
 
             // Open stream.
-            Stream stream = container.CreateFile(fileName);
+            using Stream stream = container.CreateFile(fileName);
 
             // Write
             XmlSerializer serializer = new XmlSerializer(typeof(List<HighScore>));
@@ -107,7 +108,8 @@ namespace Centroid
             result.AsyncWaitHandle.WaitOne();
 
             // Get the StorageContainer.
-            StorageContainer container = device.EndOpenContainer(result);
+            // using lets the container and file go on every way out, a failed read or write too.
+            using StorageContainer container = device.EndOpenContainer(result);
 
             // Close the wait handle.
             result.AsyncWaitHandle.Close();
@@ -124,7 +126,7 @@ namespace Centroid
             }
 
             // Open stream.
-            Stream stream = container.OpenFile(fileName, FileMode.Open);
+            using Stream stream = container.OpenFile(fileName, FileMode.Open);
 
             // Read
             XmlSerializer serializer = new XmlSerializer(typeof(List<HighScore>));

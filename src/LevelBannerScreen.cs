@@ -48,9 +48,10 @@ namespace Centroid
 
         public void Update(GameTime gt, Vector2 position)
         {
-            // This is re-read every frame, so the title follows Campaign.LevelCount. Titles exist
-            // for 0 to 30; any other value shows a blank.
-            levelNumber = Campaign.LevelCount;
+            // This is re-read every frame, so the title follows Campaign.LevelCount; the tutorial
+            // keeps its level 0. Titles exist for 0 to 30; any other value shows a blank.
+            if (!GamePlayScreen.bTutorial)
+                levelNumber = Campaign.LevelCount;
             switch (levelNumber)
             {
                 case 0:

@@ -148,12 +148,13 @@ namespace Centroid
                 result.AsyncWaitHandle.WaitOne();
 
                 string filename = "LevelScores.sav";
-                StorageContainer container =
+                // using lets the container and file go on every way out, a failed read or write too.
+                using StorageContainer container =
                     device.EndOpenContainer(result);
                 result.AsyncWaitHandle.Close();
 
                 // CreateFile replaces any existing file, so the whole list is written each time.
-                Stream stream = container.CreateFile(filename);
+                using Stream stream = container.CreateFile(filename);
 
                 XmlSerializer serializer = new XmlSerializer(typeof(List<LevelScore>));
 
@@ -179,7 +180,8 @@ namespace Centroid
 
                 result.AsyncWaitHandle.WaitOne();
 
-                StorageContainer container =
+                // using lets the container and file go on every way out, a failed read or write too.
+                using StorageContainer container =
                     device.EndOpenContainer(result);
                 result.AsyncWaitHandle.Close();
 
@@ -204,7 +206,7 @@ namespace Centroid
                 }
 
 
-                Stream stream = container.OpenFile(filename, FileMode.Open);
+                using Stream stream = container.OpenFile(filename, FileMode.Open);
 
 
                 XmlSerializer serializer = new XmlSerializer(typeof(List<LevelScore>));

@@ -16,7 +16,7 @@ namespace Centroid
     /// </summary>
     class Megatroid:Enemy
     {
-        private Random rnd;
+        private Random rnd = new Random();
         
         private float seekingTimer;
 
@@ -65,10 +65,6 @@ namespace Centroid
         {
             base.Update(gameTime);
 
-            
-            // The generator is reseeded every frame from the frame time, so frames of equal length
-            // give the same sequence; Kill relies on rnd having been set by at least one Update.
-            rnd = new Random(gameTime.ElapsedGameTime.Milliseconds);
             GetRotation();
 
             if (!this.PlayerSeeking)

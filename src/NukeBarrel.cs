@@ -56,8 +56,9 @@ namespace Centroid
                 }
 
                 // previousVelocity is last frame's velocity, stored at the end of Update. It still
-                // holds the falling speed on the frame the barrel lands.
-                if (previousVelocity.Y > 1f && Grounded)
+                // holds the falling speed on the frame the barrel lands. A barrel that went off above
+                // does not go off again.
+                if (previousVelocity.Y > 1f && Grounded && Alive)
                 {
                     Kill();
                     explosion.Explode(gt, v2Origin, Level);

@@ -228,9 +228,10 @@ namespace Centroid
                         p.color = Color.White;
                         p.v2Position = position;
                         timer = 0;
-                        // The angles for cosine and sine come from separate random draws.
-                        p.v2Velocity = new Vector2((float)Math.Cos(MathHelper.Lerp(0, MathHelper.TwoPi, (float)rnd.NextDouble())),
-                            (float)Math.Sin(MathHelper.Lerp(0, MathHelper.TwoPi, (float)rnd.NextDouble()))) * elapsedTime * speed;
+                        // Cosine and sine share one random angle, so the direction is a unit vector.
+                        float angle = MathHelper.Lerp(0, MathHelper.TwoPi, (float)rnd.NextDouble());
+                        p.v2Velocity = new Vector2((float)Math.Cos(angle),
+                            (float)Math.Sin(angle)) * elapsedTime * speed;
                     }
                 }
 

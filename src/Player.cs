@@ -216,7 +216,7 @@ namespace Centroid
 
             asArmThrowRight = new AnimatedSprite(content.Load<Texture2D>("Player//Arms//asArmThrowRight"), 0, 0, 64, 64, 6);
             asArmThrowRight.FrameLength = 0.041675f;
-            asArmThrowLeft.IsAnimating = true;
+            asArmThrowRight.IsAnimating = true;
 
             v2Position = position;
             iHealth = 100;
@@ -749,7 +749,8 @@ namespace Centroid
         {
             asBody.Color = asLegs.Color = asJump.Color = asStand.Color =
             asArmAim.Color = asWalkLeft.Color = asWalkRight.Color = asSideArm.Color =
-            asArmStand.Color = asOneHandedAim.Color = asOneArmMoveLeft.Color = asOneArmMoveRight.Color = theColor;
+            asArmStand.Color = asOneHandedAim.Color = asOneArmMoveLeft.Color = asOneArmMoveRight.Color =
+            asTwoHandedAim.Color = asArmThrowLeft.Color = asArmThrowRight.Color = asUnarmMoveLeft.Color = asUnarmMoveRight.Color = theColor;
         }
 
         public void Draw(SpriteBatch sb)
@@ -776,13 +777,13 @@ namespace Centroid
         }
 
         /// <summary>
-        /// The index is saved before DropWeapon, since DropWeapon resets it to 0. Any weapon type
+        /// The index is saved after DropWeapon, since DropWeapon resets it to 0. Any weapon type
         /// that is not one- or two-handed is held as a projectile.
         /// </summary>
         public void GrabWeapon(Weapon weapon)
         {
-            weaponIndex = weapon.weaponIndex;
             DropWeapon();
+            weaponIndex = weapon.weaponIndex;
             curweapon = weapon; 
             CentroidGame.sfxAudio.PlaySound("equip");
             if(weapon.weaponType == Weapon.WeaponType.OneHanded)
@@ -874,11 +875,11 @@ namespace Centroid
 
         /// <summary>
         /// This method requires a held weapon. A throw starts only once the rate-of-fire timer has
-        /// elapsed and the clip is not empty.
+        /// elapsed, the clip is not empty and no reload is under way.
         /// </summary>
         public void Throw(GameTime gt)
         {
-            if (curweapon.Timer >= curweapon.RateofFire && curweapon.iBulletsInClip > 0 && curweapon.ReloadTimer >= curweapon.ReloadTimer)
+            if (curweapon.Timer >= curweapon.RateofFire && curweapon.iBulletsInClip > 0 && curweapon.ReloadTimer >= 1000)
             {
                 eArmState = ArmState.Throwing;
                 curweapon.Fire(gt);
@@ -891,9 +892,9 @@ namespace Centroid
             {
                 // The value is passed unchanged to all three sprites, so a grounded corpse lies at
                 // the same angle on every part.
-                asBody.Rotation = 90.0f;
-                asLegs.Rotation = 90.0f;
-                asSideArm.Rotation = 90.0f;
+                asBody.Rotation = MathHelper.PiOver2;
+                asLegs.Rotation = MathHelper.PiOver2;
+                asSideArm.Rotation = MathHelper.PiOver2;
             }
 
             else

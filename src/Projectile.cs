@@ -105,7 +105,7 @@ namespace Centroid
 
                 foreach (Enemy e in Level.enemies)
                 {
-                    if (e.Alive)
+                    if (e.Alive && bAlive)
                     {
                         // Only enemies whose position point lies inside the viewport can be hit;
                         // one partly on screen but with its position off screen is skipped.
@@ -118,8 +118,8 @@ namespace Centroid
                                 explosion = new Explosion(Level.Content, false);
                                 Level.explosions.Insert(0, explosion);
                                 e.TakeDamage(damage);
-                                // The score grows by the damage value, 50 by default, per enemy
-                                // touched in this frame.
+                                // The score grows by the damage value, 50 by default, for the
+                                // one enemy hit.
                                 Level.KillScore += damage;
                                 explosion.Explode(gt, v2Position, Level);
                                 bAlive = false;

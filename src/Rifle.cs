@@ -32,7 +32,7 @@ namespace Centroid
 
         ParticleEmitter muzzleSpray;
 
-        Random rand;
+        Random rand = new Random();
 
         private float ftimer;
 
@@ -109,10 +109,6 @@ namespace Centroid
                         {
                             if (iBulletsInClip > 0)
                             {
-                                // A new Random seeded from the clock on every shot; shots in quick
-                                // succession can share a seed and get the same spread.
-                                rand = new Random();
-
                                 Timer = 0.0f;
 
                                 bullet.Alive = true;

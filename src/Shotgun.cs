@@ -131,16 +131,16 @@ namespace Centroid
 
                                     if (Facing == Player.Direction.Right)
                                     {
-                                        // The offset (j - 1) runs from -1 to 3, so the spread is
-                                        // lopsided: with spreadAmount 0.05 the pellets fan from
-                                        // -0.05 to +0.15 rad.
-                                        shotgunbullets[j].Rotation = Rotation + ((j - 1) * spreadAmount);
-                                        shotgunbullets[j].Velocity = new Vector2((float)Math.Cos((float)Rotation + ((j - 1) * spreadAmount)), (float)Math.Sin(Rotation + ((j - 1) * spreadAmount))) * MuzzleVelocity * ms;
+                                        // The offset (j - 2) runs from -2 to 2, so the spread is
+                                        // centred on the aim: with spreadAmount 0.05 the pellets
+                                        // fan from -0.1 to +0.1 rad.
+                                        shotgunbullets[j].Rotation = Rotation + ((j - 2) * spreadAmount);
+                                        shotgunbullets[j].Velocity = new Vector2((float)Math.Cos((float)Rotation + ((j - 2) * spreadAmount)), (float)Math.Sin(Rotation + ((j - 2) * spreadAmount))) * MuzzleVelocity * ms;
                                     }
                                     else
                                     {
-                                        shotgunbullets[j].Rotation = Rotation + ((j - 1) * spreadAmount) - MathHelper.Pi;
-                                        shotgunbullets[j].Velocity = new Vector2((float)Math.Cos((float)Rotation + ((j - 1) * spreadAmount) - MathHelper.Pi), (float)Math.Sin(Rotation + ((j - 1) * spreadAmount) - MathHelper.Pi)) * MuzzleVelocity * ms;
+                                        shotgunbullets[j].Rotation = Rotation + ((j - 2) * spreadAmount) - MathHelper.Pi;
+                                        shotgunbullets[j].Velocity = new Vector2((float)Math.Cos((float)Rotation + ((j - 2) * spreadAmount) - MathHelper.Pi), (float)Math.Sin(Rotation + ((j - 2) * spreadAmount) - MathHelper.Pi)) * MuzzleVelocity * ms;
                                     }
                                 }
                             }

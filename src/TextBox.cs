@@ -79,7 +79,7 @@ namespace Centroid
             sb.DrawString(buttonFont, "!", new Vector2(textRectangle.X + textRectangle.Width / 2 - 
                 buttonFont.MeasureString("!").X / 2, textRectangle.Bottom - buttonFont.LineSpacing),
                 ((textBlock.waitOnPlayer || textBlock.canExit) ? Color.Green : Color.White) * transitionAlpha);
-            textBlock.Draw(sb, textColor * transitionAlpha);
+            textBlock.Draw(sb, textColor);
         }
     }
 }

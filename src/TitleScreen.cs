@@ -272,12 +272,12 @@ namespace Centroid
             }
             asteroid.Rotation += .01f;
             // When the gap to the target is larger than 0.1 px, the correction truncates to 0, so
-            // the asteroid moves 10 px right and 5 px down each frame.
-            asteroidPos.X += 10 + (int)(1 / (asteroidTargetPos.X - asteroidPos.X) * 0.1f);
-            asteroidPos.Y += 5 + (int)(1 / (asteroidTargetPos.Y - asteroidPos.Y) * .1f);
-            // Seeded with the frame length in milliseconds, so frames of equal length give the
-            // same random sequence.
-            random = new Random(gameTime.ElapsedGameTime.Milliseconds);
+            // the asteroid moves 10 px right and 5 px down each frame until it reaches the target.
+            if (asteroidPos != asteroidTargetPos)
+            {
+                asteroidPos.X += 10 + (int)(1 / (asteroidTargetPos.X - asteroidPos.X) * 0.1f);
+                asteroidPos.Y += 5 + (int)(1 / (asteroidTargetPos.Y - asteroidPos.Y) * .1f);
+            }
             if (!IsExiting)
                 layerScroll = 1150.0f * TransitionAlpha;
             
@@ -384,9 +384,9 @@ namespace Centroid
                             CentroidGame.deviceManager.PromptForDevice();
                             break;
                         }
-                        else if (gamer == Gamer.SignedInGamers.Last() || gamer.IsGuest)
+                        else if (gamer == Gamer.SignedInGamers.Last() || gamer.PlayerIndex == player)
                         {
-                            GamerNotSignedIn(gamer);
+                            GamerNotSignedIn(gamer.PlayerIndex == player ? gamer : null);
                             return;
                         }
                     }

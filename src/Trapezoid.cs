@@ -119,7 +119,6 @@ namespace Centroid
         {
       
 
-            rnd = new Random(gameTime.TotalGameTime.Seconds);
             spitTimer += gameTime.ElapsedGameTime.Milliseconds;
             stateTimer += gameTime.ElapsedGameTime.Milliseconds;
             acidTimer += gameTime.ElapsedGameTime.Milliseconds;

@@ -13,7 +13,7 @@ namespace Centroid
     {
         private const float spreadAmount = 0.08f; //Spread amount to the left and the right
         private ParticleEmitter muzzleSpray;
-        private Random rand;
+        private Random rand = new Random();
         private float ftimer;
 
         public Uzi(ContentManager content, Vector2 position, Level level)
@@ -86,9 +86,6 @@ namespace Centroid
                         {
                             if (iBulletsInClip > 0)
                             {
-                                // A new Random on every shot takes its seed from the clock, so
-                                // shots fired close together can share a spread value.
-                                rand = new Random();
                                 this.Timer = 0f;
                                 b.Alive = true;
                                 this.iBulletsInClip--;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
@@ -87,6 +88,8 @@ namespace Centroid.Tests
                 screens.AddScreen(title, null);
                 game.Frames(100);
                 Assert.Equal(ScreenState.Active, title.ScreenState); // faded in over 1.5 s
+                game.Frames(50);
+                Assert.Equal(new Vector2(1000, 500), typeof(TitleScreen).GetField("asteroidPos", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(title)); // the asteroid stays where it fell
             });
         }
 

@@ -80,6 +80,7 @@ namespace Centroid.Tests
 
                 Press(game, Keys.E);
                 Assert.Equal("Golden Pistol", player.CurWeapon.Name);
+                Assert.Equal(7, player.WeaponIndex);
                 Press(game, Keys.Down); // the arm tilts down to the centroid's height
                 for (int i = 0; i < 100 && centroid.Alive; i++)
                     Press(game, Keys.F);
@@ -88,6 +89,77 @@ namespace Centroid.Tests
                 Assert.Equal(100, level.Score); // two hits of 50, which the HUD shows
                 Assert.Equal(10, player.CurWeapon.iBulletsInClip);
                 Assert.True(GamePlayScreen.hud.time > TimeSpan.FromSeconds(1));
+                Assert.Equal(10, Private<System.Collections.IList>(GamePlayScreen.hud, "lBulletsInClip").Count); // one icon a round
+            });
+        }
+
+        /// <summary>
+        /// A private field of the owner's class or of the class it derives from.
+        /// </summary>
+        static T Private<T>(object owner, string field)
+        {
+            Type type = owner.GetType();
+            while (type.GetField(field, BindingFlags.NonPublic | BindingFlags.Instance) == null)
+                type = type.BaseType;
+            return (T)type.GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
+        [Fact]
+        public void The_golden_shotgun_fans_its_pellets_evenly_about_the_aim()
+        {
+            GameHost.Run(game =>
+            {
+                Level level = Play(game, 9, "......", "1.....", "######");
+                game.Frames(64);
+                Weapon gun = level.Player.CurWeapon;
+                Press(game, Keys.F);
+                Ammunition[] pellets = gun.bullets.Skip(gun.bullets.Count - 6).ToArray();
+                Assert.All(pellets, p => Assert.True(p.Alive));
+                Assert.Equal(gun.Rotation, pellets.Average(p => p.Rotation), 4);
+            });
+        }
+
+        [Fact]
+        public void Every_part_of_the_player_takes_the_chosen_colour()
+        {
+            GameHost.Run(game =>
+            {
+                Player player = Play(game, 0, "......", "1.....", "######").Player;
+                PlayerColor chosen = OptionsMenuScreen.thePlayerColor;
+                OptionsMenuScreen.thePlayerColor = PlayerColor.Red;
+                try
+                {
+                    game.Frames(2);
+                    foreach (FieldInfo part in typeof(Player).GetFields(BindingFlags.NonPublic | BindingFlags.Instance).Where(f => f.FieldType == typeof(AnimatedSprite)))
+                        Assert.True(Color.Red == ((AnimatedSprite)part.GetValue(player)).Color, part.Name);
+                }
+                finally
+                {
+                    OptionsMenuScreen.thePlayerColor = chosen;
+                }
+            });
+        }
+
+        [Fact]
+        public void A_killed_enemy_fades_out_and_Spawn_brings_it_back_whole_fading_in()
+        {
+            GameHost.Run(game =>
+            {
+                Level level = Play(game, 0, "...............", "1.....C........", "###############");
+                Enemy centroid = level.enemies.Single();
+                int health = centroid.Health;
+                game.Frames(2);
+                centroid.Kill();
+                game.Frames(10);
+                Assert.Equal(Color.Transparent, Private<Color>(centroid, "color"));
+
+                centroid.CurState = Enemy.State.Spawn;
+                centroid.Update(Frame);
+                Assert.True(centroid.Alive);
+                Assert.Equal(health, centroid.Health);
+                Assert.Equal(856, centroid.Position.X);
+                game.Frames(10);
+                Assert.Equal(Color.White, Private<Color>(centroid, "color"));
             });
         }
 
@@ -194,6 +266,37 @@ namespace Centroid.Tests
         }
 
         [Fact]
+        public void A_barrel_or_a_grenade_goes_off_once_when_two_causes_meet_in_one_frame()
+        {
+            GameHost.Run(game =>
+            {
+                // A barrel spent on the frame it lands hard.
+                Level level = Play(game, 0, "......", "1..b..", "######");
+                game.Frames(10);
+                NukeBarrel barrel = Private<List<Item>>(level, "items").OfType<NukeBarrel>().Single();
+                typeof(NukeBarrel).GetField("iHealth", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(barrel, 0);
+                typeof(NukeBarrel).GetField("previousVelocity", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(barrel, new Vector2(0, 5));
+                game.Frames(1);
+                Assert.False(barrel.Alive);
+                Assert.Single(level.explosions);
+
+                // A grenade that lands on the ground inside an enemy.
+                level = Play(game, 6, "..........", "..........", "1....C....", "##########");
+                Enemy centroid = level.enemies.Single();
+                game.Frames(30);
+                Projectile grenade = level.projectiles.First();
+                Rectangle box = grenade.BoundingRectangle, target = centroid.BoundingRectangle;
+                grenade.Alive = true;
+                grenade.Position += new Vector2(target.Center.X - box.Center.X, 3 * 48 - 1 - box.Bottom);
+                grenade.Velocity = new Vector2(0, 4);
+                Assert.Empty(level.explosions);
+                game.Frames(1);
+                Assert.False(grenade.Alive);
+                Assert.Single(level.explosions);
+            });
+        }
+
+        [Fact]
         public void Every_shipped_barrel_stays_put_through_2s_of_play_with_nobody_near()
         {
             GameHost.Run(game =>
@@ -211,8 +314,7 @@ namespace Centroid.Tests
                             continue;
                         Campaign.LevelCount = n - 1;
                         Campaign.instance.LoadNextLevel(game.Services);
-                        List<Item> items = (List<Item>)typeof(Level).GetField("items", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Campaign.Level);
-                        NukeBarrel[] barrels = items.OfType<NukeBarrel>().ToArray();
+                        NukeBarrel[] barrels = Private<List<Item>>(Campaign.Level, "items").OfType<NukeBarrel>().ToArray();
                         game.Frames(1);
                         for (int i = 0; i < 120; i++) // 2 s more of play, undrawn
                             Campaign.instance.Update(Frame, game.Services);
