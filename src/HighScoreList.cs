@@ -68,6 +68,9 @@ namespace Centroid
 
         public void SaveScores(StorageDevice device)
         {
+            // With no storage device (nobody signed in) the scores are kept in memory only.
+            if (device == null) return;
+
             // Blocks until the storage container opens.
             IAsyncResult result = device.BeginOpenContainer("Centroid", null, null);
 
@@ -102,6 +105,9 @@ namespace Centroid
 
         public void LoadScores(StorageDevice device)
         {
+            // With no storage device there is nothing to load and scores keeps its current value.
+            if (device == null) return;
+
             IAsyncResult result = device.BeginOpenContainer("Centroid", null, null);
 
             // Wait for the WaitHandle to become signaled.

@@ -255,6 +255,8 @@ namespace Centroid.Tests
                 table.AddScore(new HighScore("Normal", i * 100));
             table.AddScore(new HighScore("Hard", 50));
             table.AddScore(new HighScore("Hard", 650));
+            table.SaveScores(null); // no storage device, as when nobody signed in: kept in memory only
+            table.LoadScores(null);
             Assert.Equal(new[] { 1100, 1000, 900, 800, 700, 650, 600, 500, 400, 300 }, table.Scores.Select(s => s.score));
         }
     }
