@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
 using System.Threading;
@@ -56,6 +57,17 @@ namespace Centroid.Tests
         public static string Saves
         {
             get { return Path.Combine(Environment.GetEnvironmentVariable("CENTROID_SAVE_DIR"), "Centroid"); }
+        }
+
+        /// <summary>
+        /// A private field of the owner's class or of the class it derives from.
+        /// </summary>
+        public static T Private<T>(object owner, string field)
+        {
+            Type type = owner.GetType();
+            while (type.GetField(field, BindingFlags.NonPublic | BindingFlags.Instance) == null)
+                type = type.BaseType;
+            return (T)type.GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
         }
 
         /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
@@ -89,7 +88,7 @@ namespace Centroid.Tests
                 game.Frames(100);
                 Assert.Equal(ScreenState.Active, title.ScreenState); // faded in over 1.5 s
                 game.Frames(50);
-                Assert.Equal(new Vector2(1000, 500), typeof(TitleScreen).GetField("asteroidPos", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(title)); // the asteroid stays where it fell
+                Assert.Equal(new Vector2(1000, 500), GameHost.Private<Vector2>(title, "asteroidPos")); // the asteroid stays where it fell
             });
         }
 

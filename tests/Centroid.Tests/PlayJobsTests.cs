@@ -89,19 +89,8 @@ namespace Centroid.Tests
                 Assert.Equal(100, level.Score); // two hits of 50, which the HUD shows
                 Assert.Equal(10, player.CurWeapon.iBulletsInClip);
                 Assert.True(GamePlayScreen.hud.time > TimeSpan.FromSeconds(1));
-                Assert.Equal(10, Private<System.Collections.IList>(GamePlayScreen.hud, "lBulletsInClip").Count); // one icon a round
+                Assert.Equal(10, GameHost.Private<System.Collections.IList>(GamePlayScreen.hud, "lBulletsInClip").Count); // one icon a round
             });
-        }
-
-        /// <summary>
-        /// A private field of the owner's class or of the class it derives from.
-        /// </summary>
-        static T Private<T>(object owner, string field)
-        {
-            Type type = owner.GetType();
-            while (type.GetField(field, BindingFlags.NonPublic | BindingFlags.Instance) == null)
-                type = type.BaseType;
-            return (T)type.GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
         }
 
         [Fact]
@@ -151,7 +140,7 @@ namespace Centroid.Tests
                 game.Frames(2);
                 centroid.Kill();
                 game.Frames(10);
-                Assert.Equal(Color.Transparent, Private<Color>(centroid, "color"));
+                Assert.Equal(Color.Transparent, GameHost.Private<Color>(centroid, "color"));
 
                 centroid.CurState = Enemy.State.Spawn;
                 centroid.Update(Frame);
@@ -159,7 +148,7 @@ namespace Centroid.Tests
                 Assert.Equal(health, centroid.Health);
                 Assert.Equal(856, centroid.Position.X);
                 game.Frames(10);
-                Assert.Equal(Color.White, Private<Color>(centroid, "color"));
+                Assert.Equal(Color.White, GameHost.Private<Color>(centroid, "color"));
             });
         }
 
@@ -273,7 +262,7 @@ namespace Centroid.Tests
                 // A barrel spent on the frame it lands hard.
                 Level level = Play(game, 0, "......", "1..b..", "######");
                 game.Frames(10);
-                NukeBarrel barrel = Private<List<Item>>(level, "items").OfType<NukeBarrel>().Single();
+                NukeBarrel barrel = GameHost.Private<List<Item>>(level, "items").OfType<NukeBarrel>().Single();
                 typeof(NukeBarrel).GetField("iHealth", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(barrel, 0);
                 typeof(NukeBarrel).GetField("previousVelocity", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(barrel, new Vector2(0, 5));
                 game.Frames(1);
@@ -314,7 +303,7 @@ namespace Centroid.Tests
                             continue;
                         Campaign.LevelCount = n - 1;
                         Campaign.instance.LoadNextLevel(game.Services);
-                        NukeBarrel[] barrels = Private<List<Item>>(Campaign.Level, "items").OfType<NukeBarrel>().ToArray();
+                        NukeBarrel[] barrels = GameHost.Private<List<Item>>(Campaign.Level, "items").OfType<NukeBarrel>().ToArray();
                         game.Frames(1);
                         for (int i = 0; i < 120; i++) // 2 s more of play, undrawn
                             Campaign.instance.Update(Frame, game.Services);
