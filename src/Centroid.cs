@@ -128,12 +128,11 @@ namespace Centroid
             double cx = 0.0, cy = 0.0;
             for (int i = 0; i < polyline.Points.Count; i++)
             {
-                int j = i;
                 // The modulo wraps the last point back to the first, so the closing edge is
                 // counted without a repeated point.
                 int k = (i + 1) % polyline.Points.Count;
-                double xi = polyline.Points[j].Point.X;
-                double yi = polyline.Points[j].Point.Y;
+                double xi = polyline.Points[i].Point.X;
+                double yi = polyline.Points[i].Point.Y;
                 double xii = polyline.Points[k].Point.X;
                 double yii = polyline.Points[k].Point.Y;
                 cx += (xi + xii) * (xi * yii - xii * yi);
@@ -149,20 +148,17 @@ namespace Centroid
         private static double CalculateArea(Polyline polyline)
         {
             double area = 0.0;
-            double temp = 0.0;
             for (int i = 0; i < polyline.Points.Count; i++)
             {
-                int j = i;
                 int k = (i + 1) % polyline.Points.Count;
-                double xi = polyline.Points[j].Point.X;
-                double yi = polyline.Points[j].Point.Y;
+                double xi = polyline.Points[i].Point.X;
+                double yi = polyline.Points[i].Point.Y;
                 double xii = polyline.Points[k].Point.X;
                 double yii = polyline.Points[k].Point.Y;
-                temp += (xi * yii - xii * yi);
+                area += (xi * yii - xii * yi);
             }
-            area = temp / 2;
             // The result is never negative, whatever the point order.
-            return Math.Abs(area);
+            return Math.Abs(area / 2);
         }
         #endregion methods
     }
@@ -170,7 +166,6 @@ namespace Centroid
     public class Centroid
     {
         #region constants
-        // constables
         public const double PiDiv180 = Math.PI / 180.0;
 
         // release version
@@ -180,7 +175,7 @@ namespace Centroid
         #region members
         private static CamBamUI cambamInterface;
 
-        private static readonly ToolStripMenuItem ZoomMenuItem = new ToolStripMenuItem
+        private static readonly ToolStripMenuItem CentroidMenuItem = new ToolStripMenuItem
         {
             Text = Resources.Centroid,
             ShortcutKeys = Keys.Alt | Keys.C,
@@ -204,13 +199,13 @@ namespace Centroid
             cambamInterface = theInterface;
 
             //register addin
-            ZoomMenuItem.Click += new EventHandler(CentroidMenuItemClick);
+            CentroidMenuItem.Click += CentroidMenuItemClick;
             ToolStripMenuItem tmi = FindMenu(MenuPositions.Draw);
             // Inserted at the current count, so the entry goes at the end of the Draw menu.
-            tmi.DropDownItems.Insert(tmi.DropDownItems.Count, ZoomMenuItem);
+            tmi.DropDownItems.Insert(tmi.DropDownItems.Count, CentroidMenuItem);
 
             // add custom button
-            ThisApplication.TopWindow.Load += new System.EventHandler(TopWindowLoad);
+            ThisApplication.TopWindow.Load += TopWindowLoad;
         }
 
         #endregion public
@@ -274,7 +269,7 @@ namespace Centroid
                     // centred at the origin with a 2x2 hole centred at (1,1) gives x = (0*16 -
                     // 1*4) / (16 - 4) = -1/3. If the holes add up to the outer area, denom is 0
                     // and the result is NaN or infinite.
-                    polylineData[i].IsInside = (i == maxAreaIndex) ? false : true;
+                    polylineData[i].IsInside = i != maxAreaIndex;
                     numerX += polylineData[i].WeightedX;
                     numerY += polylineData[i].WeightedY;
                     denom += polylineData[i].SignedArea;
@@ -334,9 +329,9 @@ namespace Centroid
         /// <summary>
         /// Any value without its own case, including None, falls back to the Draw menu.
         /// </summary>
-        private static ToolStripMenuItem FindMenu(MenuPositions menuPositon)
+        private static ToolStripMenuItem FindMenu(MenuPositions menuPosition)
         {
-            switch (menuPositon)
+            switch (menuPosition)
             {
                 case MenuPositions.Draw:
                     return cambamInterface.Menus.mnuDraw;
@@ -370,7 +365,7 @@ namespace Centroid
         }
 
         // check if polyline has any arcs
-        private static bool MyHasArcs(Polyline p)
+        private static bool HasArcs(Polyline p)
         {
             foreach (PolylineItem pi in p.Points)
             {
@@ -395,12 +390,12 @@ namespace Centroid
                 {
                     foreach (Control c1 in tsc.TopToolStripPanel.Controls)
                     {
-                        if (c1 is EntityToolStrip)
+                        EntityToolStrip ets = c1 as EntityToolStrip;
+                        if (ets != null)
                         {
-                            EntityToolStrip ets = c1 as EntityToolStrip;
                             ToolStripItem tsi = ets.Items.Add(Resources.CentroidIcon);
 
-                            tsi.Click += new EventHandler(CentroidMenuItemClick);
+                            tsi.Click += CentroidMenuItemClick;
                             tsi.ToolTipText = Resources.CentroidTip;
                             break;
                         }
@@ -429,10 +424,10 @@ namespace Centroid
                         {
                             // A nonzero bulge marks an arc segment. RemoveArcs flattens it with a
                             // 0.00001 tolerance.
-                            if (MyHasArcs(p2))
+                            if (HasArcs(p2))
                             {
-                                var removedArc = p2.RemoveArcs(0.00001);
-                                outputObjects.Add(removedArc);
+                                var withoutArcs = p2.RemoveArcs(0.00001);
+                                outputObjects.Add(withoutArcs);
                             }
                             else
                             {
