@@ -94,16 +94,16 @@ class AmmoBox : Item
                     // left, the box gives "Ammo +20".
                     if (player.CurWeapon.iTotalBullets < player.CurWeapon.iMaxBullets)
                     {
-                        int activeammo = (player.CurWeapon.iMaxBullets - player.CurWeapon.iTotalBullets);
+                        int addedAmmo = (player.CurWeapon.iMaxBullets - player.CurWeapon.iTotalBullets);
 
-                        player.Level.textemitter.AddTextParticles(1, "Ammo +" + activeammo);
+                        player.Level.textemitter.AddTextParticles(1, "Ammo +" + addedAmmo);
                         player.Level.textColor = Color.DarkBlue;
                         player.Level.textemitter.EmitUp(gameTime, v2Position, 0.1f, TimeSpan.FromMilliseconds(1000));
 
                         // Kill empties the bounding box, so the box cannot be collected again on
                         // later frames.
                         Kill();
-                        player.CurWeapon.iTotalBullets += activeammo;
+                        player.CurWeapon.iTotalBullets += addedAmmo;
                         CentroidGame.sfxAudio.PlaySound("equip");
 
                     }

@@ -23,11 +23,11 @@ namespace Centroid
 
 
         // Create a new layer, loading textures with content, ans setting scroll rate
-        public Layer(ContentManager content, int Numtextures, string basePath, float scrollRate)
+        public Layer(ContentManager content, int numTextures, string basePath, float scrollRate)
         {
-            // Numtextures must be at least 1; Draw reads Textures[0].
-            Textures = new Texture2D[Numtextures];
-            for (int i = 0; i < Numtextures; i++)
+            // numTextures must be at least 1; Draw reads Textures[0].
+            Textures = new Texture2D[numTextures];
+            for (int i = 0; i < numTextures; i++)
                 Textures[i] = content.Load<Texture2D>(basePath);
             ScrollRate = scrollRate;
         }

@@ -225,7 +225,7 @@ namespace Centroid
                 // Each enemy starts on an animation frame derived from its X position, so enemies
                 // in different columns are not animating in lockstep. Example: X 640 on an 8-frame
                 // sprite gives 640 / 64 % 8 = 2.
-                e.AnimatedSprite.Frame = (int)e.Position.X / 64 % e.AnimatedSprite.FrameCount;
+                e.AnimatedSprite.Frame = (int)e.Position.X / Tile.Width % e.AnimatedSprite.FrameCount;
             }
 
             // base score
@@ -481,7 +481,7 @@ namespace Centroid
         {
             // Tile sprites are 64x48 frames with three frames, matching the grid spacing in
             // GetBounds.
-            return new Tile(new AnimatedSprite(Content.Load<Texture2D>("Tiles/" + tileSet + name),0,0,64,48,3), collision);
+            return new Tile(new AnimatedSprite(Content.Load<Texture2D>("Tiles/" + tileSet + name),0,0,Tile.Width,Tile.Height,3), collision);
         }
 
         /// <summary>
@@ -683,7 +683,7 @@ namespace Centroid
         public Rectangle GetBounds(int x, int y)
         {
             // Tiles are 64 wide and 48 high, so cell (3, 2) covers pixels 192..256 by 96..144.
-            return new Rectangle(x * 64, y * 48, 64, 48);
+            return new Rectangle(x * Tile.Width, y * Tile.Height, Tile.Width, Tile.Height);
         }
 
         #endregion
@@ -939,7 +939,7 @@ namespace Centroid
                         e.Update(gameTime);
 
                         // Enemies that fall below the bottom row of the grid die.
-                        if (e.v2Position.Y > Height * 48) e.Alive = false;
+                        if (e.v2Position.Y > Height * Tile.Height) e.Alive = false;
 
 
                         // While invulnerable, the player's collision rectangle is emptied, so acid
@@ -1098,8 +1098,8 @@ namespace Centroid
             this.Player.Draw(spriteBatch);
             #endregion
 
-            #region FORGROUND
-            // FORGROUND
+            #region FOREGROUND
+            // FOREGROUND
             for (int i = EntityLayer + 1; i < layers.Length; i++)
             {
                 layers[i].Draw(spriteBatch, cameraPosition.X);
@@ -1247,9 +1247,9 @@ namespace Centroid
             // Once the player passes the last 22 columns of level 30, the left clamp eases 10% per
             // frame toward the arena's left edge and the right clamp returns to the full level
             // width, so the camera slides into the arena and can no longer scroll back out of it.
-            if (Campaign.LevelCount == 30 && player.Position.X > (Width - 22) * 64)
+            if (Campaign.LevelCount == 30 && player.Position.X > (Width - 22) * Tile.Width)
             {
-                minCameraPositionX += 0.1f * ((64 * (Width - 22) - minCameraPositionX));
+                minCameraPositionX += 0.1f * ((Tile.Width * (Width - 22) - minCameraPositionX));
                 maxCameraPositionX = Tile.Width * Width - viewport.Width;
                 // Making the column just left of the arena solid at the two rows above the bottom
                 // keeps the player from walking back out while the arena is active.
@@ -1258,7 +1258,7 @@ namespace Centroid
                 // bBoss makes this block run once: the second wall column, the music swap and the
                 // sound are triggered a single time, the first frame the player is a tile deeper
                 // than the arena edge.
-                if (!bBoss && player.Position.X > (Width - 21) * 64)
+                if (!bBoss && player.Position.X > (Width - 21) * Tile.Width)
                 {
                     bBoss = true;
                     tiles[Width - 22, Height - 2].Collision = TileCollision.Impassable;
@@ -1277,9 +1277,9 @@ namespace Centroid
              
             // Lowest camera Y that keeps the bottom row on screen. Example: 20 rows and a
             // 720-pixel viewport give 48 * 20 - 720 = 240.
-            float cameraPositionY = 48 * Height - viewport.Height;
+            float maxCameraPositionY = Tile.Height * Height - viewport.Height;
 
-            cameraPosition.Y = MathHelper.Clamp(cameraPosition.Y + cameraMovementY, 0.0f, cameraPositionY);
+            cameraPosition.Y = MathHelper.Clamp(cameraPosition.Y + cameraMovementY, 0.0f, maxCameraPositionY);
             // zoomOffset widens both horizontal limits. When zoomed in, the view shrinks around
             // its centre, so the camera may go past the level edges by that margin without showing
             // space outside the map.
@@ -1295,13 +1295,13 @@ namespace Centroid
                 {
                     if (bullet.Alive)
                     {
-                        Point blah = new Point((int)(bullet.Position.X),
+                        Point bulletPoint = new Point((int)(bullet.Position.X),
                           (int)(bullet.Position.Y));
 
 
                         // Bullets leaving the extended viewport are killed, yet they are still
                         // tested against tiles in the same frame.
-                        if (!rViewportRect.Contains(blah)) bullet.Alive = false;
+                        if (!rViewportRect.Contains(bulletPoint)) bullet.Alive = false;
 
                         for (int i = 0; i < Width; i++)
                         {
@@ -1317,7 +1317,7 @@ namespace Centroid
                                             // The bullet hits a tile by its position point, not by
                                             // its bounds. Any non-passable tile, platforms
                                             // included, stops it.
-                                            if (GetBounds(i, j).Contains(blah))
+                                            if (GetBounds(i, j).Contains(bulletPoint))
                                             {
                                                 if (GetCollision(i, j) == TileCollision.Breakable)
                                                 {
