@@ -24,7 +24,7 @@ namespace Centroid
         {
             weaponIndex = 7;
             weaponType = WeaponType.OneHanded;
-            HUDBullet = HUDBullet = new AnimatedSprite(content.Load<Texture2D>("HUD//HUDBullet"), 0, 0, 5, 12, 1);
+            HUDBullet = new AnimatedSprite(content.Load<Texture2D>("HUD//HUDBullet"), 0, 0, 5, 12, 1);
             AnimatedSprite = new AnimatedSprite(content.Load<Texture2D>("Weapons//goldenpistol"), 0, 0, 13, 8, 2);
             LoadContent(content, 10f, maxBullets, 12, 2.2f, 280, 50, position, AnimatedSprite, level);
             // Must follow LoadContent, which sets iBulletsInClip. This fixes how many bullets can
@@ -52,7 +52,7 @@ namespace Centroid
 
             // Mirrors the muzzle offset by one frame width when facing left. The bullet spawn
             // point moves 2 pixels down facing left and 3 pixels up facing right.
-            if (Facing == (int)Player.Direction.Left)
+            if (Facing == Player.Direction.Left)
             {
                 AnimatedSprite.Origin = new Vector2(9, 4);
                 v2MuzzlePosition.X = v2Position.X + (float)Math.Cos(Rotation) * -AnimatedSprite.FrameWidth;
@@ -103,13 +103,13 @@ namespace Centroid
                                     p.rotation = Rotation;
                                 // Facing left, pi is subtracted from Rotation to reverse the
                                 // direction.
-                                v2Direction = Facing == (int)Player.Direction.Right ?
+                                v2Direction = Facing == Player.Direction.Right ?
                                               new Vector2((float)Math.Cos(Rotation), (float)Math.Sin(Rotation)) :
                                               new Vector2((float)Math.Cos(Rotation - MathHelper.Pi), (float)Math.Sin(Rotation - MathHelper.Pi));
 
                                 muzzleSpray.AddTexturedParticles(1);
                                 muzzleSpray.Emit(gameTime, v2MuzzlePosition, v2Direction, 0.3f, TimeSpan.FromMilliseconds(100), 0, 0);
-                                if (Facing == (int)Player.Direction.Right)
+                                if (Facing == Player.Direction.Right)
                                 {
                                     b.Rotation = Rotation;
                                     b.Velocity = new Vector2((float)Math.Cos(Rotation), (float)Math.Sin(Rotation)) * MuzzleVelocity * ft;

@@ -20,7 +20,7 @@ namespace Centroid
         /// </summary>
         const float spreadAmount = 0;
         /// <summary>
-        /// This hides the base ftimer; the fire-rate check reads the base Timer instead.
+        /// Separate from the private base ftimer; the fire-rate check reads the base Timer instead.
         /// </summary>
         float ftimer;
         public GoldenRifle(ContentManager content, Vector2 position, Level level)
@@ -100,7 +100,7 @@ namespace Centroid
                                 }
                                 else
                                 {
-                                    v2Direction = new Vector2((float)Math.Cos(Rotation + spread - (float)MathHelper.Pi), (float)Math.Sin(Rotation + spread - (float)MathHelper.Pi));
+                                    v2Direction = new Vector2((float)Math.Cos(Rotation + spread - MathHelper.Pi), (float)Math.Sin(Rotation + spread - MathHelper.Pi));
                                 }
                                 muzzleSpray.AddTexturedParticles(1);
                                 muzzleSpray.Emit(gameTime, v2MuzzlePosition, v2Direction, 0.3f, TimeSpan.FromMilliseconds(100d), .0f, 0f);
@@ -111,8 +111,8 @@ namespace Centroid
                                 }
                                 else
                                 {
-                                    bullet.Rotation = Rotation + spread - (float)MathHelper.Pi;//Fires opposite the weapon Rotation
-                                    bullet.Velocity = new Vector2((float)Math.Cos(Rotation + spread - (float)MathHelper.Pi), (float)Math.Sin(Rotation + spread - (float)MathHelper.Pi)) * MuzzleVelocity * elapsedtime;//Fires in the opposite direction of the weapon
+                                    bullet.Rotation = Rotation + spread - MathHelper.Pi;//Fires opposite the weapon Rotation
+                                    bullet.Velocity = new Vector2((float)Math.Cos(Rotation + spread - MathHelper.Pi), (float)Math.Sin(Rotation + spread - MathHelper.Pi)) * MuzzleVelocity * elapsedtime;//Fires in the opposite direction of the weapon
                                 }
                             }
                         }

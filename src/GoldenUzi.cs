@@ -29,7 +29,7 @@ namespace Centroid
         {    
             weaponIndex = 8;
             weaponType = WeaponType.OneHanded;
-            HUDBullet = HUDBullet = new AnimatedSprite(content.Load<Texture2D>("HUD//HUDUziBullet"), 0, 0, 5, 13, 1);
+            HUDBullet = new AnimatedSprite(content.Load<Texture2D>("HUD//HUDUziBullet"), 0, 0, 5, 13, 1);
             AnimatedSprite = new AnimatedSprite(content.Load<Texture2D>("Weapons//goldenuzi"), 0,0, 23, 10, 2);
             LoadContent(content, 10f, 160, 24, 2.3f, 80, 25, position, AnimatedSprite, level);
             Name = "Golden Uzi";

@@ -24,7 +24,7 @@ namespace Centroid
         {
             weaponIndex = 1;
             weaponType = WeaponType.OneHanded;
-            HUDBullet = HUDBullet = new AnimatedSprite(content.Load<Texture2D>("HUD//HUDBullet"), 0, 0, 5, 12, 1);
+            HUDBullet = new AnimatedSprite(content.Load<Texture2D>("HUD//HUDBullet"), 0, 0, 5, 12, 1);
             AnimatedSprite = new AnimatedSprite(content.Load<Texture2D>("Weapons//pistol"), 0, 0, 13, 8, 2);
             LoadContent(content, 10f, maxBullets, 8, 2.0f, 300, 25, position, AnimatedSprite, level);
             // Must run after LoadContent, which sets iBulletsInClip. The pool size is fixed here,
@@ -52,7 +52,7 @@ namespace Centroid
                         
             // Facing left, the muzzle lies one frame width behind the pivot along Rotation, and
             // bullets spawn 2 pixels lower. Facing right, they spawn 3 pixels higher.
-            if (Facing == (int)Player.Direction.Left)
+            if (Facing == Player.Direction.Left)
             {
                 AnimatedSprite.Origin = new Vector2(9, 4);
                 v2MuzzlePosition.X = v2Position.X + (float)Math.Cos(Rotation) * -AnimatedSprite.FrameWidth;
@@ -103,14 +103,14 @@ namespace Centroid
                                     p.rotation = Rotation;
                                 // Facing left turns the aim by pi so the sprite's angle points the
                                 // other way.
-                                v2Direction = Facing == (int)Player.Direction.Right ?
+                                v2Direction = Facing == Player.Direction.Right ?
                                               new Vector2((float)Math.Cos(Rotation), (float)Math.Sin(Rotation)) : 
                                               new Vector2((float)Math.Cos(Rotation - MathHelper.Pi), (float)Math.Sin(Rotation - MathHelper.Pi)) ;
 
                                 muzzleSpray.AddTexturedParticles(1);
                                 muzzleSpray.Emit(gameTime, v2MuzzlePosition, v2Direction, 0.3f, TimeSpan.FromMilliseconds(100), 0, 0);                               
 
-                                if (Facing == (int)Player.Direction.Right)
+                                if (Facing == Player.Direction.Right)
                                 {
                                     b.Rotation = Rotation;
                                     b.Velocity = new Vector2((float)Math.Cos(Rotation),

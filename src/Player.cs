@@ -368,7 +368,7 @@ namespace Centroid
             v2Velocity.X = MathHelper.Clamp(v2Velocity.X, -maxSpeed, maxSpeed);
             // Health is clamped to the range 0 to 100 after damage is applied. Overkill stops at
             // 0, and a negative Damage amount heals the player up to 100 at most.
-            iHealth = (int)MathHelper.Clamp((float)iHealth, 0.0f, 100.0f);
+            iHealth = (int)MathHelper.Clamp(iHealth, 0.0f, 100.0f);
 
             // Once health reaches zero this block runs every frame. The death sound plays only
             // once because bAlive is cleared after it. DropWeapon and GetRotation keep running,
@@ -409,8 +409,8 @@ namespace Centroid
                 // hand at X + 16 and the projectile at X + 50.
                 if (iFacing == 1 || iFacing == 3)
                 {
-                    v2HandPosition.X = (float)(v2Position.X + 32) + (float)(Math.Cos(asArmAim.Rotation) * -(16));
-                    v2HandPosition.Y = (float)(v2Position.Y + 30) + (float)(Math.Sin(asArmAim.Rotation) * -16);
+                    v2HandPosition.X = (v2Position.X + 32) + (float)(Math.Cos(asArmAim.Rotation) * -(16));
+                    v2HandPosition.Y = (v2Position.Y + 30) + (float)(Math.Sin(asArmAim.Rotation) * -16);
 
                     v2ProjectilePosition = v2Position + new Vector2(32, 30) + new Vector2((float)Math.Cos(asArmAim.Rotation) * 18, (float)Math.Sin(asArmAim.Rotation) * 18);
 
@@ -425,7 +425,7 @@ namespace Centroid
                 if (iFacing == 0 || iFacing == 2)
                 {
                     v2HandPosition.X = (v2Position.X + 32) + (float)(Math.Cos(asArmAim.Rotation) * (16));
-                    v2HandPosition.Y = (float)(v2Position.Y + 30) + (float)(Math.Sin(asArmAim.Rotation) * 16);
+                    v2HandPosition.Y = (v2Position.Y + 30) + (float)(Math.Sin(asArmAim.Rotation) * 16);
 
                     v2ProjectilePosition = v2Position + new Vector2(32, 30) + new Vector2((float)Math.Cos(asArmAim.Rotation) * -18, (float)Math.Sin(asArmAim.Rotation) * -18);
                     if (eArmState == ArmState.OneHanded || eArmState == ArmState.TwoHanded ||

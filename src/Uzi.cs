@@ -20,7 +20,7 @@ namespace Centroid
         {
             weaponIndex = 2;
             weaponType = WeaponType.OneHanded;
-            HUDBullet = HUDBullet = new AnimatedSprite(content.Load<Texture2D>("HUD//HUDUziBullet"), 0, 0, 5, 13, 1);
+            HUDBullet = new AnimatedSprite(content.Load<Texture2D>("HUD//HUDUziBullet"), 0, 0, 5, 13, 1);
             AnimatedSprite = new AnimatedSprite(content.Load<Texture2D>("Weapons//uzi"), 0, 0, 23, 10, 2);
 
             LoadContent(content, 10, 80, 16, 2, 100, 20, position, AnimatedSprite, level);

@@ -190,8 +190,8 @@ namespace Centroid
                                 }
                                 else
                                 {
-                                    bullet.Rotation = Rotation - (float)MathHelper.Pi;//Fires opposite the weapon Rotation
-                                    bullet.Velocity = new Vector2((float)Math.Cos(fRotation - (float)MathHelper.Pi), (float)Math.Sin(fRotation - (float)MathHelper.Pi)) * fMuzzleVelocity * elapsedtime;//Fires in the opposite direction of the weapon
+                                    bullet.Rotation = Rotation - MathHelper.Pi;//Fires opposite the weapon Rotation
+                                    bullet.Velocity = new Vector2((float)Math.Cos(fRotation - MathHelper.Pi), (float)Math.Sin(fRotation - MathHelper.Pi)) * fMuzzleVelocity * elapsedtime;//Fires in the opposite direction of the weapon
                                 }
                             }
                         }
