@@ -125,11 +125,11 @@ namespace Centroid
         private void GetRotation()
         {
             // A zero velocity gives NaN from Normalize, so the rotation is undefined when still.
-            Vector2 diff = Vector2.Normalize(v2Velocity);
+            Vector2 direction = Vector2.Normalize(v2Velocity);
             if (Facing == 1)
-                acid.Rotation = (float)(Math.Atan2(-diff.Y, -diff.X));
+                acid.Rotation = (float)(Math.Atan2(-direction.Y, -direction.X));
             else
-                acid.Rotation = (float)(Math.Atan2(diff.Y, diff.X));
+                acid.Rotation = (float)(Math.Atan2(direction.Y, direction.X));
         }
     }
 }

@@ -124,8 +124,7 @@ namespace Centroid
 
                     // Fraction of the 800 ms life that this frame covers; at 16 ms per frame that
                     // is 0.02, so about 50 frames take alphaPosition from 0 to 1.
-                    float incr = (float)(gt.ElapsedGameTime.TotalMilliseconds / TimeSpan.FromMilliseconds(800.0f).TotalMilliseconds);
-                    alphaPosition += incr;
+                    alphaPosition += (float)(gt.ElapsedGameTime.TotalMilliseconds / TimeSpan.FromMilliseconds(800.0f).TotalMilliseconds);
                     alphaPosition = MathHelper.Clamp(alphaPosition, 0.0f, 1.0f);
 
                     // Radius grows linearly from 0 to 120 over the lifetime; halfway through
@@ -184,7 +183,7 @@ namespace Centroid
                                 {
                                     // Measures to the tile's centre, offset 32 and 24 from its
                                     // top-left corner.
-                                    if (Vector2.Distance(v2Position, new Vector2(level.GetBounds(x, y).X + 32, level.GetBounds(x, y).Y + 24)) < blastRadius)
+                                    if (Vector2.Distance(v2Position, new Vector2(level.GetBounds(x, y).X + Tile.Width / 2, level.GetBounds(x, y).Y + Tile.Height / 2)) < blastRadius)
                                     {
                                         level.tiles[x, y].Health -= 15;
                                     }
@@ -195,7 +194,7 @@ namespace Centroid
                                     if (level.tiles[x, y].Health <= 0)
                                     {
                                         level.blockemitter.AddTexturedParticles(4);
-                                        level.blockemitter.Emit(gt, new Vector2(level.tiles[x, y].position.X + 32, level.tiles[x, y].position.Y + 24), Vector2.Zero, 0.25f, TimeSpan.FromMilliseconds(800), 0.0f, 0.2f);
+                                        level.blockemitter.Emit(gt, new Vector2(level.tiles[x, y].position.X + Tile.Width / 2, level.tiles[x, y].position.Y + Tile.Height / 2), Vector2.Zero, 0.25f, TimeSpan.FromMilliseconds(800), 0.0f, 0.2f);
                                     }
                                 }
                             }

@@ -33,7 +33,7 @@ namespace Centroid
             Name = "Golden Grenades";
             
             t2dGrenade = content.Load<Texture2D>("Weapons//goldengrenade");
-            HUDBullet = new AnimatedSprite(content.Load<Texture2D>("HUD//HUDGoldGrenade"), 0, 0, maxGrenades, 12, 2);
+            HUDBullet = new AnimatedSprite(content.Load<Texture2D>("HUD//HUDGoldGrenade"), 0, 0, 10, 12, 2);
 
             // The texture holds two frames side by side, so each frame is half its width.
             AnimatedSprite = new AnimatedSprite(t2dGrenade, 0, 0, t2dGrenade.Width / 2, t2dGrenade.Height, 2);
@@ -97,7 +97,7 @@ namespace Centroid
         /// <param name="gameTime">Current game timing values</param>
         public override void Fire(GameTime gameTime)
         {
-            float ft = (float)gameTime.ElapsedGameTime.Milliseconds;
+            float ft = gameTime.ElapsedGameTime.Milliseconds;
                                 
             // One free grenade per call: Timer is reset after a throw, so the remaining grenades
             // fail the timer test.
@@ -121,12 +121,12 @@ namespace Centroid
                                 // v2BulletPosition.
                                 grenade.Position = v2Position;
 
-                                v2Direction = Facing == (int)Player.Direction.Right ?
+                                v2Direction = Facing == Player.Direction.Right ?
                                               new Vector2((float)Math.Cos(Rotation), (float)Math.Sin(Rotation)) :
                                               new Vector2((float)Math.Cos(Rotation - MathHelper.Pi), (float)Math.Sin(Rotation - MathHelper.Pi));
                                 v2Acceleration.Y = 0.0f;
 
-                                if (Facing == (int)Player.Direction.Right)
+                                if (Facing == Player.Direction.Right)
                                 {
                                     // Initial speed is MuzzleVelocity times the frame's
                                     // milliseconds, along the aim direction.

@@ -62,7 +62,7 @@ namespace Centroid
 
             // Facing 1 is the mirrored, left-facing pose; the muzzle is 24 px behind along the
             // rotation.
-            if (Facing == 1)
+            if (Facing == Player.Direction.Left)
             {
                 AnimatedSprite.Origin = new Vector2(32, 10);
                 v2MuzzlePosition.X = (float)(v2Position.X + (Math.Cos(Rotation) * -24));
@@ -108,10 +108,10 @@ namespace Centroid
 
                                 // When facing left the shot is turned by pi so it leaves the
                                 // mirrored barrel.
-                                v2Direction = (Facing == 0) ?
+                                v2Direction = (Facing == Player.Direction.Right) ?
                                 new Vector2((float)Math.Cos(Rotation), (float)Math.Sin(Rotation)) :
                                 new Vector2((float)Math.Cos(Rotation - (float)Math.PI), (float)Math.Sin(Rotation - (float)Math.PI));
-                                if (Facing == 0)
+                                if (Facing == Player.Direction.Right)
                                 {
                                     bullet.Rotation = Rotation;
                                     // Speed depends on this frame's elapsed milliseconds as well

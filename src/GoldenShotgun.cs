@@ -67,18 +67,18 @@ namespace Centroid
 
             // Facing 1 mirrors the gun, so the muzzle sits 24 pixels along the reversed barrel and
             // origin and bullet offset change to match.
-            if (Facing == 1)
+            if (Facing == Player.Direction.Left)
             {
                 AnimatedSprite.Origin = new Vector2(18.0f, 3.0f);
-                v2MuzzlePosition.X = v2Position.X + (float)Math.Cos((double)Rotation) * -24.0f;
-                v2MuzzlePosition.Y = v2Position.Y + (float)Math.Sin((double)Rotation) * -24.0f;
+                v2MuzzlePosition.X = v2Position.X + (float)Math.Cos(Rotation) * -24.0f;
+                v2MuzzlePosition.Y = v2Position.Y + (float)Math.Sin(Rotation) * -24.0f;
                 v2BulletPosition = v2Position + new Vector2(0, 1);
             }
             else
             {
                 AnimatedSprite.Origin = new Vector2(16.0f, 3.0f);
-                v2MuzzlePosition.X = v2Position.X + (float)Math.Cos((double)Rotation) * 24.0f;
-                v2MuzzlePosition.Y = v2Position.Y + (float)Math.Sin((double)Rotation) * 24.0f;
+                v2MuzzlePosition.X = v2Position.X + (float)Math.Cos(Rotation) * 24.0f;
+                v2MuzzlePosition.Y = v2Position.Y + (float)Math.Sin(Rotation) * 24.0f;
                 v2BulletPosition = v2Position + new Vector2(0, -4);
             }
         }
@@ -110,13 +110,13 @@ namespace Centroid
                                     p.rotation = Rotation;
                                 }
 
-                                if (Facing == 0)
-                                    v2Direction = new Vector2((float)Math.Cos((double)Rotation),
-                                    (float)Math.Sin((double)Rotation));
+                                if (Facing == Player.Direction.Right)
+                                    v2Direction = new Vector2((float)Math.Cos(Rotation),
+                                    (float)Math.Sin(Rotation));
                                 else
-                                    v2Direction = new Vector2((float)Math.Cos((double)(Rotation
-                                        - MathHelper.Pi)),
-                                    (float)Math.Sin((double)(Rotation - MathHelper.Pi)));
+                                    v2Direction = new Vector2((float)Math.Cos(Rotation
+                                        - MathHelper.Pi),
+                                    (float)Math.Sin(Rotation - MathHelper.Pi));
 
                                 muzzleSpray.AddTexturedParticles(5);
                                 muzzleSpray.Emit(gameTime, v2MuzzlePosition, v2Direction, 0.8f,
@@ -127,7 +127,7 @@ namespace Centroid
                                     shotgunbullets[j].Alive = true;
                                     shotgunbullets[j].Position = v2BulletPosition;
 
-                                    if (Facing == 0)
+                                    if (Facing == Player.Direction.Right)
                                     {
                                         // Pellet angles run from -2.5 to +2.5 times 0.04 radians
                                         // around the aim, so the fan is centred on it: -0.1 to
@@ -138,8 +138,8 @@ namespace Centroid
                                         // longer frame gives faster pellets.
                                         shotgunbullets[j].Velocity =
                                             new Vector2(
-                                            (float)Math.Cos((double)(Rotation + ((j-2.5f) * spreadAmount))),
-                                            (float)Math.Sin((double)(Rotation + ((j-2.5f) * spreadAmount)))) *
+                                            (float)Math.Cos(Rotation + ((j-2.5f) * spreadAmount)),
+                                            (float)Math.Sin(Rotation + ((j-2.5f) * spreadAmount))) *
                                             MuzzleVelocity * e;
                                     }
                                     else
@@ -150,8 +150,8 @@ namespace Centroid
                                             ((j-2.5f) * spreadAmount) - MathHelper.Pi;
                                         shotgunbullets[j].Velocity =
                                             new Vector2(
-                                            (float)Math.Cos((double)(Rotation + ((j-2.5f) * spreadAmount) - MathHelper.Pi)),
-                                            (float)Math.Sin((double)(Rotation + ((j-2.5f) * spreadAmount) - MathHelper.Pi))) *
+                                            (float)Math.Cos(Rotation + ((j-2.5f) * spreadAmount) - MathHelper.Pi),
+                                            (float)Math.Sin(Rotation + ((j-2.5f) * spreadAmount) - MathHelper.Pi)) *
                                             MuzzleVelocity * e;
                                     }
                                 }

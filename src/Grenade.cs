@@ -41,7 +41,7 @@ namespace Centroid
                 new Rectangle(0, 0, AnimatedSprite.FrameWidth, AnimatedSprite.FrameHeight),
                 level);
 
-            LoadContent(content, 0, 5, 1, 1.1f, 1000.0f, 10, v2Position,
+            LoadContent(content, 0, maxGrenades, 1, 1.1f, 1000.0f, 10, v2Position,
                 AnimatedSprite, level);
 
 
@@ -122,22 +122,22 @@ namespace Centroid
                                 iBulletsInClip--;
                                 p.Position = v2Position;
 
-                                if (Facing == 0)
-                                    v2Direction = new Vector2((float)Math.Cos((double)Rotation),
-                                    (float)Math.Sin((double)Rotation));
+                                if (Facing == Player.Direction.Right)
+                                    v2Direction = new Vector2((float)Math.Cos(Rotation),
+                                    (float)Math.Sin(Rotation));
                                 else
-                                    v2Direction = new Vector2((float)Math.Cos((double)(Rotation
-                                        - MathHelper.Pi)),
-                                    (float)Math.Sin((double)(Rotation - MathHelper.Pi)));
+                                    v2Direction = new Vector2((float)Math.Cos(Rotation
+                                        - MathHelper.Pi),
+                                    (float)Math.Sin(Rotation - MathHelper.Pi));
 
                                 v2Acceleration.Y = 0.0f;
 
-                                if (Facing == 0)
+                                if (Facing == Player.Direction.Right)
                                 {
                                     p.Velocity =
                                         new Vector2(
-                                        (float)Math.Cos((double)Rotation),
-                                        (float)Math.Sin((double)Rotation)) *
+                                        (float)Math.Cos(Rotation),
+                                        (float)Math.Sin(Rotation)) *
                                         MuzzleVelocity * e;
                                     e = 0;
                                 }
@@ -145,8 +145,8 @@ namespace Centroid
                                 {
                                     p.Velocity =
                                         new Vector2(
-                                        (float)Math.Cos((double)(Rotation - MathHelper.Pi)),
-                                        (float)Math.Sin((double)(Rotation - MathHelper.Pi))) *
+                                        (float)Math.Cos(Rotation - MathHelper.Pi),
+                                        (float)Math.Sin(Rotation - MathHelper.Pi)) *
                                         MuzzleVelocity * e;
                                     e = 0;
                                 }

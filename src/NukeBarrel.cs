@@ -96,7 +96,7 @@ namespace Centroid
                 {
                     if (e.Alive)
                     {
-                        // Check if enemy crashes on top of barrel
+                        // Check if barrel crashes on top of enemy
                         if (previousVelocity.Y > 1f)
                         {
                             if (Vector2.Distance(v2Position, e.Position) <= 100)

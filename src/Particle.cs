@@ -42,12 +42,12 @@ namespace Centroid
         public void ChangeColor(Color color2)
         {
             //calculate the new color
-            color.R = (byte)MathHelper.Lerp((float)color.R, (float)color2.R,
-                  1.0f - (float)Math.Pow((double)alphaPosition, 0.9));
-            color.B = (byte)MathHelper.Lerp((float)color.B, (float)color2.B,
-                1.0f - (float)Math.Pow((double)alphaPosition, 0.9));
-            color.G = (byte)MathHelper.Lerp((float)color.G, (float)color2.G,
-                1.0f - (float)Math.Pow((double)alphaPosition, 0.9));
+            color.R = (byte)MathHelper.Lerp(color.R, color2.R,
+                  1.0f - (float)Math.Pow(alphaPosition, 0.9));
+            color.B = (byte)MathHelper.Lerp(color.B, color2.B,
+                1.0f - (float)Math.Pow(alphaPosition, 0.9));
+            color.G = (byte)MathHelper.Lerp(color.G, color2.G,
+                1.0f - (float)Math.Pow(alphaPosition, 0.9));
         }
 
 
@@ -55,15 +55,15 @@ namespace Centroid
         {
             if (Alive)
             {
-                float elapsedSeconds;
+                float fadeAmount;
 
                 // A zero duration would divide by zero, so such a particle never fades.
                 if (duration == TimeSpan.Zero)
-                     elapsedSeconds = 0f;
+                     fadeAmount = 0f;
                  else
-                     elapsedSeconds =(float)(gt.ElapsedGameTime.TotalMilliseconds / duration.TotalMilliseconds);
+                     fadeAmount =(float)(gt.ElapsedGameTime.TotalMilliseconds / duration.TotalMilliseconds);
                 
-                alphaPosition -= elapsedSeconds;
+                alphaPosition -= fadeAmount;
                 alphaPosition = MathHelper.Clamp(alphaPosition, 0f, 1f);
 
                 // Movement is in pixels per frame, not per second, so it runs faster at a higher

@@ -25,7 +25,7 @@ namespace Centroid
         Texture2D t2dParticle;
         string text = null;
         float timer;
-        Vector2 v2EmmiterPosition;
+        Vector2 v2EmitterPosition;
         Random rnd;
         float rndAmount;
 
@@ -34,7 +34,7 @@ namespace Centroid
             t2dParticle = Particle;
 
             timer = 0;
-            v2EmmiterPosition = position;
+            v2EmitterPosition = position;
             particles = new List<Particle>();
             rnd = new Random();
         }
@@ -43,7 +43,7 @@ namespace Centroid
             text = Text;
 
             timer = 0;
-            v2EmmiterPosition = position;
+            v2EmitterPosition = position;
             particles = new List<Particle>();
             rnd = new Random();
         }
@@ -61,7 +61,7 @@ namespace Centroid
                 particles.Add(new Particle(t2dParticle));
                 // Indexing by i places the particle just added only while the list started empty;
                 // on a non-empty list it moves an earlier particle instead.
-                particles[i].v2Position = v2EmmiterPosition;
+                particles[i].v2Position = v2EmitterPosition;
             }
         }
         /*************************************************
@@ -74,7 +74,7 @@ namespace Centroid
             for (int i = 0; i < numParticles; i++)
             {
                 particles.Add(new Particle(text));
-                particles[i].v2Position = v2EmmiterPosition;
+                particles[i].v2Position = v2EmitterPosition;
             }
         }
         /*************************************************
@@ -156,7 +156,7 @@ namespace Centroid
         {
             // Velocity is scaled by this frame's length at launch and kept afterwards; with speed
             // 0.4 and a 16 ms frame, a unit direction gives 6.4 before spread.
-            float elapsedTime = (float)(gt.ElapsedGameTime.Milliseconds);
+            float elapsedTime = gt.ElapsedGameTime.Milliseconds;
             foreach (Particle p in particles)
             {
                 // Every dead particle is revived in the same call, so one call can launch the
@@ -187,7 +187,7 @@ namespace Centroid
          *************************************************/
         public void EmitUp(GameTime gt, Vector2 position, float speed, TimeSpan duration)
         {
-            float elapsedTime = (float)(gt.ElapsedGameTime.Milliseconds);
+            float elapsedTime = gt.ElapsedGameTime.Milliseconds;
             foreach (Particle p in particles)
             {
                 if (p.Alive == false)
@@ -214,7 +214,7 @@ namespace Centroid
          *************************************************/
         public void EmitRound(GameTime gt, Vector2 position, float rate, TimeSpan duration, float speed)
         {
-            float elapsedTime = (float)(gt.ElapsedGameTime.Milliseconds);
+            float elapsedTime = gt.ElapsedGameTime.Milliseconds;
             foreach (Particle p in particles)
             {
                 if (p.Alive == false)
@@ -245,7 +245,7 @@ namespace Centroid
          *************************************************/
         public void SpinParticles(GameTime gt, float rate)
         {
-            float elapsedTime = (float)(gt.ElapsedGameTime.Milliseconds);
+            float elapsedTime = gt.ElapsedGameTime.Milliseconds;
             foreach (Particle p in particles)
             {
                 // Rate is in radians per second; rate 2 over a 16 ms frame adds 0.032 radians.
@@ -277,7 +277,7 @@ namespace Centroid
          *************************************************/
         public void RandomSpinParticles(GameTime gt, float rate)
         {
-            float elapsedTime = (float)(gt.ElapsedGameTime.Milliseconds);
+            float elapsedTime = gt.ElapsedGameTime.Milliseconds;
             foreach (Particle p in particles)
             {
                 // Each particle gets its own random amount between -rate and rate on every frame,

@@ -182,10 +182,10 @@ namespace Centroid
                 // Facing 1 mirrors the sprite, so the angle is taken from the reversed direction
                 // to keep the nose pointing along travel.
                 if (Facing == 1)
-                    angle = (float)Math.Atan2((double)-tmpNorm.Y,
-                        (double)-tmpNorm.X);
+                    angle = (float)Math.Atan2(-tmpNorm.Y,
+                        -tmpNorm.X);
                 else
-                    angle = (float)Math.Atan2((double)tmpNorm.Y, (double)tmpNorm.X);
+                    angle = (float)Math.Atan2(tmpNorm.Y, tmpNorm.X);
 
                 // Scaled to 60% so the sprite only partly follows the flight angle.
                 animatedSprite.Rotation = angle * 0.6f;

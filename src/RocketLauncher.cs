@@ -62,7 +62,7 @@ namespace Centroid
 
             // Facing 1 points the gun left: the muzzle is placed 24 px behind the rotation and the
             // sprite origin is moved to suit the mirrored image.
-            if (Facing == 1)
+            if (Facing == Player.Direction.Left)
             {
                 AnimatedSprite.Origin = new Vector2(32, 10);
                 v2MuzzlePosition.X = (float)(v2Position.X + (Math.Cos(Rotation) * -24));
@@ -110,10 +110,10 @@ namespace Centroid
 
                                 // When facing left the aim angle is turned by pi so the shot
                                 // leaves the mirrored barrel.
-                                v2Direction = (Facing == 0) ?
+                                v2Direction = (Facing == Player.Direction.Right) ?
                                 new Vector2((float)Math.Cos(Rotation), (float)Math.Sin(Rotation)) :
                                 new Vector2((float)Math.Cos(Rotation - (float)Math.PI), (float)Math.Sin(Rotation - (float)Math.PI));
-                                if (Facing == 0)
+                                if (Facing == Player.Direction.Right)
                                 {
                                     bullet.Rotation = Rotation;
                                     // Velocity is scaled by the frame time of this call, so the

@@ -135,12 +135,12 @@ namespace Centroid
                                         // centred on the aim: with spreadAmount 0.05 the pellets
                                         // fan from -0.1 to +0.1 rad.
                                         shotgunbullets[j].Rotation = Rotation + ((j - 2) * spreadAmount);
-                                        shotgunbullets[j].Velocity = new Vector2((float)Math.Cos((float)Rotation + ((j - 2) * spreadAmount)), (float)Math.Sin(Rotation + ((j - 2) * spreadAmount))) * MuzzleVelocity * ms;
+                                        shotgunbullets[j].Velocity = new Vector2((float)Math.Cos(Rotation + ((j - 2) * spreadAmount)), (float)Math.Sin(Rotation + ((j - 2) * spreadAmount))) * MuzzleVelocity * ms;
                                     }
                                     else
                                     {
                                         shotgunbullets[j].Rotation = Rotation + ((j - 2) * spreadAmount) - MathHelper.Pi;
-                                        shotgunbullets[j].Velocity = new Vector2((float)Math.Cos((float)Rotation + ((j - 2) * spreadAmount) - MathHelper.Pi), (float)Math.Sin(Rotation + ((j - 2) * spreadAmount) - MathHelper.Pi)) * MuzzleVelocity * ms;
+                                        shotgunbullets[j].Velocity = new Vector2((float)Math.Cos(Rotation + ((j - 2) * spreadAmount) - MathHelper.Pi), (float)Math.Sin(Rotation + ((j - 2) * spreadAmount) - MathHelper.Pi)) * MuzzleVelocity * ms;
                                     }
                                 }
                             }
