@@ -27,7 +27,7 @@ namespace Centroid
         Vector2 v2Origin;
 
         SpriteEffects effects;
-        private float fFrameRate = 0.25f;
+        private float fFrameLength = 0.25f;
         private float fElapsed = 0.0f;
 
         private int iFrameOffsetX = 0;
@@ -109,7 +109,7 @@ namespace Centroid
             { return iCurrentFrame; }
 
             // The clamp keeps the value within the strip, from the first frame to the last.
-            set { iCurrentFrame = (int)MathHelper.Clamp((float)value, 0, iFrameCount - 1); }
+            set { iCurrentFrame = MathHelper.Clamp(value, 0, iFrameCount - 1); }
         }
 
         public int FrameCount
@@ -121,9 +121,9 @@ namespace Centroid
         public float FrameLength
         {
             get
-            { return fFrameRate; }
+            { return fFrameLength; }
 
-            set { fFrameRate = (float)Math.Max(value, 0f); }
+            set { fFrameLength = Math.Max(value, 0f); }
             
         }
 
@@ -220,7 +220,7 @@ namespace Centroid
                 // When a frame is due, elapsed time is reset to zero rather than reduced by the
                 // frame length, so the leftover time is lost and at most one frame advances per
                 // update. A frame count of 0 would divide by zero here.
-                if (fElapsed > fFrameRate)
+                if (fElapsed > fFrameLength)
                 {
                     iCurrentFrame = (iCurrentFrame + 1) % iFrameCount;
                     fElapsed = 0.0f;

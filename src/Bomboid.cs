@@ -72,9 +72,9 @@ namespace Centroid
 
             GetRotation();
 
-            foreach (Acid bom in acid)
+            foreach (Acid a in acid)
             {
-                bom.Facing = Facing;
+                a.Facing = Facing;
             }
 
             // After a turn the enemy stops seeking the player for 2000 ms, so it does not swing
@@ -188,16 +188,16 @@ namespace Centroid
                 this.AnimatedSprite.Rotation = 0;
             else
             {
-                Vector2 diff = Vector2.Normalize(v2Velocity);
-                if (diff.Length() > 0.8f)
+                Vector2 normVelocity = Vector2.Normalize(v2Velocity);
+                if (normVelocity.Length() > 0.8f)
                 {
                     if (Facing == 1)
                     {
-                        this.AnimatedSprite.Rotation = (float)(Math.Atan2(-diff.Y, -diff.X)) * 0.2f;
+                        this.AnimatedSprite.Rotation = (float)(Math.Atan2(-normVelocity.Y, -normVelocity.X)) * 0.2f;
                     }
                     else
                     {
-                        this.AnimatedSprite.Rotation = (float)(Math.Atan2(diff.Y, diff.X)) * 0.2f;
+                        this.AnimatedSprite.Rotation = (float)(Math.Atan2(normVelocity.Y, normVelocity.X)) * 0.2f;
                     }
                 }
             }
@@ -211,7 +211,7 @@ namespace Centroid
             // at least 400 ms since the last shot.
             if (spitTimer >= 2000)
             {
-                for (int i = 0; i < 1; i++)
+                for (int i = 0; i < iAcidCount; i++)
                 {
                     if (!acid[i].Alive)
                     {

@@ -44,12 +44,12 @@ namespace Centroid
 
             // Points to the front edge of the bounding box: TheDirection is used as a +1 or -1
             // sign.
-            float wide = Position.X + ((BoundingRectangle.Width / 2) * (int)TheDirection);
+            float frontX = Position.X + ((BoundingRectangle.Width / 2) * (int)TheDirection);
             // Tile column just past the front edge, with tiles 64 wide; e.g. a front edge at x =
             // 130 facing right gives column 2 + 1 = 3.
-            int x = (int)Math.Floor(wide / 64f) + (int)TheDirection;
+            int x = (int)Math.Floor(frontX / Tile.Width) + (int)TheDirection;
             // Tile row of the position, with tiles 48 tall.
-            int y = (int)Math.Floor(v2Position.Y / 48f);
+            int y = (int)Math.Floor(v2Position.Y / Tile.Height);
 
             // Turns back before reaching the right edge of the level.
             if (x >= this.Level.Width)

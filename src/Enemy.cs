@@ -154,7 +154,7 @@ namespace Centroid
 
                 // The clamp keeps health from going below zero after TakeDamage, so the equality
                 // test against 0 below still catches a killing blow.
-                iHealth = (int)MathHelper.Clamp(iHealth, 0, 5000);
+                iHealth = MathHelper.Clamp(iHealth, 0, 5000);
 
                 switch (eCurState)
                 {

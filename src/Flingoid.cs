@@ -65,10 +65,10 @@ namespace Centroid
                     float augPositionX = Position.X + (BoundingRectangle.Width/2)*(int)TheDirection;
                     // define the next tile index based off of the augmented x and by multiplying by the current direction
                     // using getcollision on this tile index determines where the enemy should proceed next
-                    int nextTileIndexX = (int)(Math.Floor(augPositionX/64f)) + (int)TheDirection;
+                    int nextTileIndexX = (int)(Math.Floor(augPositionX/Tile.Width)) + (int)TheDirection;
                     // Y grows downward, so +1 is the row below the feet and -1 to -3 are the rows
-                    // above. A Y of 200 with 64-px tiles gives row 3.
-                    int currentTileIndexY = ((int)(Math.Floor(v2Position.Y / (float)Tile.Height)));
+                    // above. A Y of 200 with 48-px tiles gives row 4.
+                    int currentTileIndexY = ((int)(Math.Floor(v2Position.Y / Tile.Height)));
                     // the maximum tile index is the width-1 of the level object
                     
                     if (nextTileIndexX >= Level.Width)

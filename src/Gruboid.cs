@@ -78,9 +78,7 @@ namespace Centroid
             double amplitude = (float)Math.Sin(time);
             // change sine output (-1 to 1) to (0 to 1)
             amplitude = (amplitude + 1f) / 2f;
-            float theValue = min + ((float)amplitude * (max - min));
-
-            return theValue;
+            return min + ((float)amplitude * (max - min));
         }
         public override void Kill()
         {

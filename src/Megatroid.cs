@@ -26,7 +26,7 @@ namespace Centroid
         /// </summary>
         Gruboid[] grubs = new Gruboid[10];
 
-        #region initalization
+        #region initialization
         public Megatroid(ContentManager content, Vector2 position, float speed, bool healthBar, Level level)
         {
 
@@ -71,7 +71,7 @@ namespace Centroid
             {
                 // Once it has turned back at an obstacle, it stops chasing the player for 2000 ms
                 // and then starts again.
-                seekingTimer += (float)gameTime.ElapsedGameTime.Milliseconds;
+                seekingTimer += gameTime.ElapsedGameTime.Milliseconds;
 
                 if (seekingTimer >= 2000)
                 {
@@ -88,8 +88,8 @@ namespace Centroid
                 // The casts to int assume Direction holds -1 or 1, which the sign flips rely on.
                 float p = (Position.X + (this.BoundingRectangle.Width / 4) * (int)this.TheDirection);
 
-                int x = ((int)Math.Floor((double)(p / Tile.Width))) + (int)this.TheDirection + 1;
-                int y = ((int)Math.Floor((double)(Position.Y / Tile.Height))) + 1;
+                int x = ((int)Math.Floor(p / Tile.Width)) + (int)this.TheDirection + 1;
+                int y = ((int)Math.Floor(Position.Y / Tile.Height)) + 1;
                 
                 // At or past the right edge of the map, it turns around instead of reading tiles
                 // out of range.

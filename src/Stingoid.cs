@@ -85,8 +85,8 @@ namespace Centroid
                     // bounding box width. At X 300 with a box 51 wide and direction 1, 300 + 25 =
                     // 325 gives tile 5, and one tile ahead gives tileX 6.
                     float xWithDirection = Position.X + (BoundingRectangle.Width / 2) * (int)TheDirection;
-                    int tileX = (int)Math.Floor((double)(xWithDirection / 64)) + (int)TheDirection;
-                    int tileY = (int)Math.Floor((double)(v2Position.Y / 48));
+                    int tileX = (int)Math.Floor(xWithDirection / Tile.Width) + (int)TheDirection;
+                    int tileY = (int)Math.Floor(v2Position.Y / Tile.Height);
 
                     // Turns back at the right end of the level.
                     if (tileX >= this.Level.Width)

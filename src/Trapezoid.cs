@@ -33,7 +33,7 @@ namespace Centroid
         private Enemy[] grubs = new Enemy[grubCount];
         private Acid[] acid = new Acid[acidCount];
 
-        private int MaxHealth;
+        private int maxHealth;
 
 
         public enum BossState
@@ -46,8 +46,8 @@ namespace Centroid
         }
         private BossState curState = BossState.Stopped;
 
-        private Texture2D testRect;
-        private Rectangle rect;
+        private Texture2D feelerTexture;
+        private Rectangle feelerRect;
 
         private AnimatedSprite asMouth;
         private Vector2 mouthPosition;
@@ -58,7 +58,7 @@ namespace Centroid
         //Constructors
         public Trapezoid(ContentManager content, Vector2 position, float speed, bool healthBar, Level level)
         {
-            testRect = content.Load<Texture2D>("HUD//healthbar");
+            feelerTexture = content.Load<Texture2D>("HUD//healthbar");
             Alive = true;
 
             rnd = new Random();
@@ -102,10 +102,10 @@ namespace Centroid
             DamageAmount = 20;
 
             // Health scales with difficulty; a multiplier of 1.5 gives 3000.
-            MaxHealth = (int)(2000 * Campaign.DifficultyMultiplier);
+            maxHealth = (int)(2000 * Campaign.DifficultyMultiplier);
             // Health must be set before the Enemy LoadContent call below, which sizes the health
             // bar from it.
-            Health = MaxHealth;
+            Health = maxHealth;
 
             Origin = new Vector2(96, 48);
             AnimatedSprite.Origin = new Vector2(96, 48);
@@ -140,7 +140,7 @@ namespace Centroid
 
                     // The boss crawls faster at or below half health. Speed is negative because
                     // the base Update negates it when facing Right.
-                    if (Health>MaxHealth/2)
+                    if (Health>maxHealth/2)
                     Speed = -0.2f;
                     else Speed = -0.3f;
 
@@ -167,7 +167,7 @@ namespace Centroid
                     // Positioning ends when the boss is grounded, within the rows above Height-8
                     // (48 px each), and near the right edge (64 px columns). With Width 100 the
                     // edge test needs X ≥ 96 × 64 - 32 = 6112.
-                    if(Grounded && Position.Y<=(Level.Height-8)*48 && (Position.X>= (Level.Width-4)*64-32))
+                    if(Grounded && Position.Y<=(Level.Height-8)*Tile.Height && (Position.X>= (Level.Width-4)*Tile.Width-32))
                     {
                         stateTimer = 0;
                         curState = BossState.Stopped;
@@ -201,9 +201,9 @@ namespace Centroid
 
                     // The spit interval drops from 1000 to 800 to 500 ms as health falls. The
                     // quarter check comes second so that it overrides the half check.
-                    if (Health <= MaxHealth/2)
+                    if (Health <= maxHealth/2)
                         spitRate = 800;
-                    if (Health <= MaxHealth / 4)
+                    if (Health <= maxHealth / 4)
                         spitRate = 500;
 
                     asMouth.IsAnimating = true;
@@ -262,10 +262,10 @@ namespace Centroid
                 // With X 640, width 190, facing Left and 64 px tiles: 640 - 47 = 593, and the
                 // column is 9 - 1 + 2 = 10.
                 float feelerLeft = Position.X + (BoundingRectangle.Width/4*(int)TheDirection);
-                int feelerColumn = (int)Math.Floor(feelerLeft/(float)Tile.Width) + (int)(TheDirection) + 2;
-                int feelerRow = (int)Math.Floor(Position.Y / (float)Tile.Height) +1;
+                int feelerColumn = (int)Math.Floor(feelerLeft/Tile.Width) + (int)(TheDirection) + 2;
+                int feelerRow = (int)Math.Floor(Position.Y / Tile.Height) +1;
 
-                rect = new Rectangle(feelerColumn, feelerRow, Tile.Width, Tile.Height);
+                feelerRect = new Rectangle(feelerColumn, feelerRow, Tile.Width, Tile.Height);
 
                 // A solid tile directly ahead turns the boss around and suspends seeking.
                 if (Level.GetCollision(feelerColumn - 1, feelerRow - 1) == TileCollision.Impassable || Level.GetCollision(feelerColumn - 1, feelerRow - 1) == TileCollision.Breakable)
@@ -306,7 +306,7 @@ namespace Centroid
             base.Draw(sb);
             if (Alive &&  Level.rViewportRect.Contains(BoundingRectangle))
                 asMouth.Draw(sb, mouthPosition);
-            sb.Draw(testRect, rect, Color.Black);
+            sb.Draw(feelerTexture, feelerRect, Color.Black);
         }
 
         //Other Methods
@@ -433,18 +433,18 @@ namespace Centroid
                         if (targetVector.Length() > 500)
                         {
                             float spitRate = 1000;
-                            if (Health <= MaxHealth/2)
+                            if (Health <= maxHealth/2)
                                 spitRate = 500;
-                            if (Health <= MaxHealth / 4)
+                            if (Health <= maxHealth / 4)
                                 spitRate = 250;
 
                             if (acidTimer >= spitRate)
                             {
                                 acidTimer = 0;
                                 if (Facing == 1)
-                                    a.Launch(mouthPosition, new Vector2(-(float)Math.Cos(0), (float)Math.Sin(angle)), (float)0.02 * t);
+                                    a.Launch(mouthPosition, new Vector2(-(float)Math.Cos(0), (float)Math.Sin(angle)), 0.02f * t);
                                 else
-                                    a.Launch(mouthPosition, new Vector2((float)Math.Cos(0), (float)Math.Sin(angle)), (float)0.02 * t);
+                                    a.Launch(mouthPosition, new Vector2((float)Math.Cos(0), (float)Math.Sin(angle)), 0.02f * t);
 
                             }
                         }
