@@ -36,7 +36,7 @@ namespace Centroid
         Vector2 healthBarPosition;
         Vector2 scoreBarPosition;
         Viewport viewport;
-        bool bweaponbar;
+        bool bWeaponBar;
         public bool bActive;
 
         float fSpacing = 15f;
@@ -111,7 +111,7 @@ namespace Centroid
             // Update bullets in clip
             if (player.CurWeapon != null)
             {
-                bweaponbar = player.ActiveWeapon;
+                bWeaponBar = player.ActiveWeapon;
                 iBulletsInClip = player.CurWeapon.iBulletsInClip;
                 iTotalBullets = player.CurWeapon.iTotalBullets;
 
@@ -127,7 +127,7 @@ namespace Centroid
                 else fSpacing = 15f;
             }
             else
-                bweaponbar = false;
+                bWeaponBar = false;
         }
 
         public void Draw(GameTime gameTime, SpriteBatch sb)
@@ -191,7 +191,7 @@ namespace Centroid
             sb.DrawString(font, time.Minutes.ToString("00") + ":" + time.Seconds.ToString("00"),
                 new Vector2(scoreBarPosition.X + 80, scoreBarPosition.Y + 40), f);
 
-            if (bweaponbar)
+            if (bWeaponBar)
             {
                 // Ammo as clip|total left-aligned in 6 characters, weapon name right-aligned in
                 // 13.
@@ -205,11 +205,11 @@ namespace Centroid
                         // Draw up to 16 bullets on the top row
                         if (i < 16)
                             lBulletsInClip[i].Draw(sb,
-                                new Vector2(weaponBarPosition.X + 24 + (float)(i) * fSpacing, weaponBarPosition.Y + 64));
+                                new Vector2(weaponBarPosition.X + 24 + i * fSpacing, weaponBarPosition.Y + 64));
                         // Draw the rest on the bottom row
                         if (i >= 16)
                             lBulletsInClip[i].Draw(sb,
-                                new Vector2(weaponBarPosition.X + 024 + (float)(i - 16) * fSpacing, weaponBarPosition.Y + 64 + fSpacing));
+                                new Vector2(weaponBarPosition.X + 24 + (i - 16) * fSpacing, weaponBarPosition.Y + 64 + fSpacing));
                     }
                 }
             }

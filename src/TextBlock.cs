@@ -126,14 +126,14 @@ namespace Centroid
                             {
                                 // Share of the line shown follows the timer, e.g. a 40-character
                                 // line at fTimer 500 gives 20, and one fewer is drawn.
-                                int textToDraw = (int)(mTextLines[i].Text.Length * (mTextLines[i].fTimer / timerLength));
-                                string text = mTextLines[i].Text.Substring(0, Math.Max(0, textToDraw - 1));
+                                int charsToDraw = (int)(mTextLines[i].Text.Length * (mTextLines[i].fTimer / timerLength));
+                                string typedText = mTextLines[i].Text.Substring(0, Math.Max(0, charsToDraw - 1));
 
-                                theBatch.DrawString(mFont, text, mTextLines[i].Position, textColor * transitionAlpha);
+                                theBatch.DrawString(mFont, typedText, mTextLines[i].Position, textColor * transitionAlpha);
                                 // If the last character typed was a punctuation mark, pause for 150 milliseconds
                                 string lastChar = string.Empty;
-                                if (text.Length > 0)
-                                    lastChar = text.Substring(text.Length - 1, 1);
+                                if (typedText.Length > 0)
+                                    lastChar = typedText.Substring(typedText.Length - 1, 1);
                                 // Setting MaxScrollDelay here changes the pace for every row,
                                 // since Update uses one shared delay.
                                 if (lastChar == "." || lastChar == "," || lastChar == "!") MaxScrollDelay = 150;
@@ -143,7 +143,7 @@ namespace Centroid
                                     // Redraws the newest character in white over the coloured text
                                     // so the typing point stands out.
                                     theBatch.DrawString(mFont, lastChar, new Vector2(mTextLines[i].Position.X +
-                                        mFont.MeasureString(text).X - mFont.MeasureString(lastChar).X, mTextLines[i].Position.Y), Color.White * transitionAlpha);
+                                        mFont.MeasureString(typedText).X - mFont.MeasureString(lastChar).X, mTextLines[i].Position.Y), Color.White * transitionAlpha);
                                 }
                             }
                         }
@@ -166,7 +166,7 @@ namespace Centroid
         {
             string currentLine = string.Empty;
             string currentWord = string.Empty;
-            int yLocation = (int)(mDisplayArea.Y + mDisplayArea.Height - mFont.LineSpacing * 3);
+            int yLocation = mDisplayArea.Y + mDisplayArea.Height - mFont.LineSpacing * 3;
             char charToAdd;
             char[] theCharArray = theText.ToCharArray();
 
@@ -180,7 +180,7 @@ namespace Centroid
                 if (mFont.MeasureString(currentLine + currentWord + charToAdd).Length() > mDisplayArea.Width)
                 {
                     mTextLines.Add(new TextLine(new Vector2(mDisplayArea.X, yLocation), currentLine));
-                    yLocation += (int)(mFont.LineSpacing);
+                    yLocation += mFont.LineSpacing;
                     currentLine = string.Empty;
                 }
 
@@ -206,13 +206,13 @@ namespace Centroid
             using (StreamReader sr = new StreamReader(path))
             {
                 string line = string.Empty;
-                int yLocation = (int)(mDisplayArea.Y + mDisplayArea.Height - mFont.LineSpacing * 2);
+                int yLocation = mDisplayArea.Y + mDisplayArea.Height - mFont.LineSpacing * 2;
                 // An empty row goes first, and the loop adds another empty row before reading, so
                 // the list starts with two blank rows.
                 mTextLines.Add(new TextLine(new Vector2(mDisplayArea.X, yLocation), line));
                 while (line != null)
                 {
-                    yLocation += (int)(mFont.LineSpacing);
+                    yLocation += mFont.LineSpacing;
                     mTextLines.Add(new TextLine(new Vector2(mDisplayArea.X, yLocation), line));
                     // ReadLine returns null at end of file, which ends the loop after the last row
                     // was added.

@@ -168,7 +168,7 @@ namespace Centroid
                 // ms hold takes around 125 frames.
                 skipTimer += gt.ElapsedGameTime.Milliseconds;
                 if (skipTimer >= 2000)
-                    thePlayer.v2Position.X = (level.Width + 1) * 64;
+                    thePlayer.v2Position.X = (level.Width + 1) * Tile.Width;
             }
             else
             {
@@ -184,7 +184,7 @@ namespace Centroid
                 {
                     // Facing 1 is left, and the sprite is mirrored there, so the same stick motion
                     // turns the arm the other way.
-                    if (thePlayer.Facing == 1)
+                    if (thePlayer.Facing == Player.Direction.Left)
                     {
                         thePlayer.ArmRotation += 0.05f;
                     }
@@ -195,7 +195,7 @@ namespace Centroid
                 }
                 else if (input.AimDown(ControllingPlayer.Value))
                 {
-                    if (thePlayer.Facing == 1)
+                    if (thePlayer.Facing == Player.Direction.Left)
                     {
                         thePlayer.ArmRotation -= 0.05f;
                     }
@@ -208,7 +208,7 @@ namespace Centroid
                 {
                     if (input.Aimable(ControllingPlayer.Value))
                     {
-                        if (thePlayer.Facing == 0 || thePlayer.Facing == 2)
+                        if (thePlayer.Facing == Player.Direction.Right || thePlayer.Facing == Player.Direction.UpRight)
                         {
                             if (thePlayer.CurWeapon != null)
                             {
@@ -226,7 +226,7 @@ namespace Centroid
                                 }
                             }
                         }
-                        if (thePlayer.Facing == 1 || thePlayer.Facing == 3)
+                        if (thePlayer.Facing == Player.Direction.Left || thePlayer.Facing == Player.Direction.UpLeft)
                         {
                             if (thePlayer.CurWeapon != null)
                             {
@@ -251,14 +251,14 @@ namespace Centroid
                 //Move left and right
                 if (input.IsWalkLeft(ControllingPlayer.Value))
                 {
-                    thePlayer.Facing = 1;
+                    thePlayer.Facing = Player.Direction.Left;
                     thePlayer.v2Velocity.X -= 0.4f;
                     if (thePlayer.Grounded)
                         thePlayer.CurState = Player.State.WalkingLeft;
                 }
                 else if (input.IsWalkRight(ControllingPlayer.Value))
                 {
-                    thePlayer.Facing = 0;
+                    thePlayer.Facing = Player.Direction.Right;
                     thePlayer.v2Velocity.X += 0.4f;
                     if (thePlayer.Grounded)
                         thePlayer.CurState = Player.State.WalkingRight;
@@ -275,11 +275,11 @@ namespace Centroid
                 // can walk one way while looking the other.
                 if (input.IsFaceRight(ControllingPlayer.Value))
                 {
-                    thePlayer.Facing = 0;
+                    thePlayer.Facing = Player.Direction.Right;
                 }
                 if (input.IsFaceLeft(ControllingPlayer.Value))
                 {
-                    thePlayer.Facing = 1;
+                    thePlayer.Facing = Player.Direction.Left;
                 }
 
                 // Facing right while pushing left adds the same 0.4 step a second time in that
