@@ -242,9 +242,8 @@ namespace Centroid
                     }
 
                     // Falling below the level bottom counts as death. The level height is
-                    // multiplied by 48, an assumed tile height in pixels, so the bottom is 48 ×
-                    // Height.
-                    if (Tutorial.Level.Player.Position.Y > Tutorial.Level.Height * 48)
+                    // counted in tiles, so the bottom is Tile.Height × Height.
+                    if (Tutorial.Level.Player.Position.Y > Tutorial.Level.Height * Tile.Height)
                     {
                         if (!bAddedScreen)
                         {
@@ -262,7 +261,7 @@ namespace Centroid
 
                     // The level ends when the player passes half a 64-pixel tile short of the
                     // right edge. For Width 100 that is X > 6368.
-                    if ((Tutorial.Level.Player.Position.X > Tutorial.Level.Width * 64-32) && (Tutorial.Level.Player.Alive))
+                    if ((Tutorial.Level.Player.Position.X > Tutorial.Level.Width * Tile.Width-32) && (Tutorial.Level.Player.Alive))
                     {
                         if (!bAddedScreen)
                         {
@@ -298,7 +297,7 @@ namespace Centroid
                         }
                     }
 
-                    if (Campaign.Level.Player.Position.Y > Campaign.Level.Height * 48)
+                    if (Campaign.Level.Player.Position.Y > Campaign.Level.Height * Tile.Height)
                     {
                         if (!bAddedScreen)
                         {
@@ -312,7 +311,7 @@ namespace Centroid
                         }
                     }
 
-                    if ((Campaign.Level.Player.Position.X > Campaign.Level.Width * 64-32) && (Campaign.Level.Player.Alive))
+                    if ((Campaign.Level.Player.Position.X > Campaign.Level.Width * Tile.Width-32) && (Campaign.Level.Player.Alive))
                     {
                         if (!bAddedScreen)
                         {

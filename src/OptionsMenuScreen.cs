@@ -247,9 +247,9 @@ namespace Centroid
                     }
                     // Cycles through the colours: values 0 to 10 are the valid range, and going
                     // past either end wraps to the other.
-                    if ((int)thePlayerColor > 10)
+                    if (thePlayerColor > PlayerColor.Turquoise)
                         thePlayerColor = PlayerColor.Blue;
-                    if ((int)thePlayerColor < 0)
+                    if (thePlayerColor < PlayerColor.Blue)
                         thePlayerColor = PlayerColor.Turquoise;
                     
                     break;
@@ -286,7 +286,7 @@ namespace Centroid
         {
             thePlayerColor += 1;
             // Select steps the colour forward and wraps past 10 back to Blue.
-            if ((int)thePlayerColor > 10)
+            if (thePlayerColor > PlayerColor.Turquoise)
                 thePlayerColor = PlayerColor.Blue;
         }
 
@@ -298,7 +298,6 @@ namespace Centroid
         void TellaFriendEntrySelected(object sender, PlayerIndexEventArgs e)
         {
             string messageToSend = "Check out this new game called Centroid. It's an epic 2D side-scrolling platformer/shooter and you chunk onslaughts of alien worms! It's available under the 'indie' section in the games marketplace and its only 80 Microsoft Points!";
-            int charsallowed = messageToSend.Length;
 
             // The message goes to the first signed-in gamer who matches the pressing controller
             // and is not blocked from communication.

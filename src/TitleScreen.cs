@@ -149,7 +149,7 @@ namespace Centroid
         /// </summary>
         public TitleScreen()
         {
-            // Fixed at five creatures; the loops in LoadContent, Update and Draw use 5 or
+            // Fixed at five creatures; the loops in LoadContent, Update and Draw use
             // centroids.Length.
             centroids = new Centroid[5];
             // The timer is static, so it is cleared every time a new title screen is built and
@@ -209,7 +209,7 @@ namespace Centroid
 
             // Two screen widths of 64-pixel tiles, so the row still covers the screen while it
             // slides left; a 1280-wide viewport gives 40 columns.
-            numTiles = (ScreenManager.Game.GraphicsDevice.Viewport.Width * 2) / 64;
+            numTiles = (ScreenManager.Game.GraphicsDevice.Viewport.Width * 2) / Tile.Width;
             // On a 720-high viewport, 720 * 0.9 - 64 = 584.
             groundLevel = ScreenManager.Game.GraphicsDevice.Viewport.Height * .9f - 64;
 
@@ -220,19 +220,19 @@ namespace Centroid
                 {
                     if (j == 0)
                     {
-                        tiles[i, j] = new Tile(new AnimatedSprite(this.ScreenManager.Game.Content.Load<Texture2D>(@"Tiles//Woods//BlockTop"), 0, 0, 64, 48, 1), TileCollision.Passable);
+                        tiles[i, j] = new Tile(new AnimatedSprite(this.ScreenManager.Game.Content.Load<Texture2D>(@"Tiles//Woods//BlockTop"), 0, 0, Tile.Width, Tile.Height, 1), TileCollision.Passable);
                     }
                     else
-                        tiles[i, j] = new Tile(new AnimatedSprite(this.ScreenManager.Game.Content.Load<Texture2D>(@"Tiles//Woods//BlockCenter"), 0, 0 , 64, 48, 1), TileCollision.Passable);
+                        tiles[i, j] = new Tile(new AnimatedSprite(this.ScreenManager.Game.Content.Load<Texture2D>(@"Tiles//Woods//BlockCenter"), 0, 0 , Tile.Width, Tile.Height, 1), TileCollision.Passable);
 
                     // Row 0 is the top block at groundLevel + 48 and row 1 the centre block at
                     // groundLevel + 96.
-                    tiles[i, j].position = new Vector2(i * 64, groundLevel + (j + 1) * 48);
+                    tiles[i, j].position = new Vector2(i * Tile.Width, groundLevel + (j + 1) * Tile.Height);
                 }
                 
             }
             random = new Random();
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < centroids.Length; i++)
             {
                 // Each creature starts 100 px past the right edge at a random height and crawls
                 // left at a random speed between -0.3 and -0.1.
