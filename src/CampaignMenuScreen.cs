@@ -11,7 +11,7 @@ namespace Centroid
         MenuEntry newCampaignMenuEntry = new MenuEntry("New Campaign");
         MenuEntry backCampaignMenuEntry = new MenuEntry("Back");
 
-        private Texture2D difficultyBackground;
+        private Texture2D campaignBackground;
         private Effect effect;
 
         public CampaignMenuScreen()
@@ -42,7 +42,7 @@ namespace Centroid
         {
             ContentManager content = ScreenManager.Game.Content;
 
-            difficultyBackground = content.Load<Texture2D>("Backgrounds//CentroidBackground");
+            campaignBackground = content.Load<Texture2D>("Backgrounds//CentroidBackground");
             effect = content.Load<Effect>("Effects//campaignscreeneffect");
 
             base.LoadContent();
@@ -122,7 +122,7 @@ namespace Centroid
             spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
             effect.Parameters["transitionalpha"].SetValue(TransitionAlpha);
             effect.CurrentTechnique.Passes[0].Apply();
-            spriteBatch.Draw(difficultyBackground, viewport.Bounds, Color.White);
+            spriteBatch.Draw(campaignBackground, viewport.Bounds, Color.White);
             spriteBatch.End();
 
             base.Draw(gameTime);

@@ -30,11 +30,11 @@ namespace Centroid
 
         public override void HandleInput(InputState input)
         {
-            PlayerIndex Player;
+            PlayerIndex playerIndex;
 
             // A menu cancel closes the screen. Passing ControllingPlayer lets only that pad close
             // it when one is set.
-            if (input.IsMenuCancel(ControllingPlayer, out Player))
+            if (input.IsMenuCancel(ControllingPlayer, out playerIndex))
             {
                 ExitScreen();
             }

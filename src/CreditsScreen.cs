@@ -78,7 +78,7 @@ namespace Centroid {
 
 				// count time
 				if (creditsText.canExit) {
-					fTimer += (float)gameTime.ElapsedGameTime.Milliseconds;
+					fTimer += gameTime.ElapsedGameTime.Milliseconds;
 					// Last() throws if TextLines is empty. The screen hands over to the title once
 					// the final line has scrolled above y = 20.
 					if (creditsText.TextLines.Last().Position.Y < 20.0f) {

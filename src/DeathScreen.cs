@@ -25,7 +25,7 @@ namespace Centroid
         string deathpromptText;
         Texture2D bloodTexture;
         Texture2D deathpromptTexture;
-        Texture2D deathpromtTextureBackground;
+        Texture2D deathpromptTextureBackground;
         Viewport viewport;
         Effect effect;
         RenderTarget2D renderScreen;
@@ -46,14 +46,14 @@ namespace Centroid
 
             // The '!' character is concatenated as a glyph in the button font, not shown as
             // punctuation.
-            deathpromptText = "Press " + '!' + " to Continue";
+            deathpromptText = "Press " + Tutorial.AButton + " to Continue";
 
             spriteBatch = ScreenManager.SpriteBatch;
 
             effect = ScreenManager.Game.Content.Load<Effect>("Effects//DeathScreenEffect");
 
             deathpromptTexture = ScreenManager.Game.Content.Load<Texture2D>("Backgrounds//DeathBackGround");
-            deathpromtTextureBackground = ScreenManager.Game.Content.Load<Texture2D>("HUD//ScoreBackground");
+            deathpromptTextureBackground = ScreenManager.Game.Content.Load<Texture2D>("HUD//ScoreBackground");
             bloodTexture = ScreenManager.Game.Content.Load<Texture2D>("Backgrounds//bloodsplatter");
 
             input = ScreenManager.input;
@@ -100,12 +100,12 @@ namespace Centroid
                 GamePadState gamepad = input.CurrentGamePadStates[playerIndex];
 
                 // Look up inputs for the place menu to determine if we should return to the game.
-                bool playerPausedDuringGame = !gamepad.IsConnected &&
+                bool gamePadDisconnected = !gamepad.IsConnected &&
                                             input.GamePadWasConnected[playerIndex];
 
                 PlayerIndex player;
 
-                if (input.IsPauseGame(ControllingPlayer) || playerPausedDuringGame)
+                if (input.IsPauseGame(ControllingPlayer) || gamePadDisconnected)
                 {
                     ScreenManager.AddScreen(new PauseMenuScreen(), ControllingPlayer);
                 }
@@ -143,7 +143,7 @@ namespace Centroid
 
                 // The backing panel extends 50 left, 20 above, and 100 wider and taller than the
                 // prompt texture, at half the transition alpha.
-                spriteBatch.Draw(deathpromtTextureBackground, new Rectangle((int)deathpromptTexturePosition.X - 50, (int)deathpromptTexturePosition.Y - 20, deathpromptTexture.Width + 100, deathpromptTexture.Height + 100), Color.Black * (float)(TransitionAlpha / 2));
+                spriteBatch.Draw(deathpromptTextureBackground, new Rectangle((int)deathpromptTexturePosition.X - 50, (int)deathpromptTexturePosition.Y - 20, deathpromptTexture.Width + 100, deathpromptTexture.Height + 100), Color.Black * (TransitionAlpha / 2));
 
                 spriteBatch.Draw(deathpromptTexture, deathpromptTexturePosition, deathpromptTexture.Bounds, Color.White * TransitionAlpha);
                 spriteBatch.DrawString(font, deathpromptText, new Vector2(deathpromptTexturePosition.X + 100, deathpromptTexturePosition.Y + 100), Color.White);

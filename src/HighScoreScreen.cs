@@ -48,7 +48,7 @@ namespace Centroid {
             // Spritebatch gets the screen manager's spritebatch member - no more creating them.
             spriteBatch = ScreenManager.SpriteBatch;
             // Load the custom font for the "Press Enter to Continue" text.
-            buttonText = "Press " + '!' + " to Continue";
+            buttonText = "Press " + Tutorial.AButton + " to Continue";
             buttonFont = ScreenManager.Game.Content.Load<SpriteFont>(@"HUD//buttontext");
             // Load the score font.
             scoreFont = ScreenManager.Game.Content.Load<SpriteFont>(@"HUD//scorefont");
@@ -97,7 +97,7 @@ namespace Centroid {
 			ScreenManager.GraphicsDevice.Clear(ClearOptions.Target, Color.Black, 0, 0);
 
 			Color colour = Color.White;
-			Vector2 size;
+			Vector2 scorePosition;
 
             // The viewport information magically comes from the Screen Manager.
 			Viewport port = ScreenManager.GraphicsDevice.Viewport;
@@ -125,12 +125,12 @@ namespace Centroid {
 
 
                 // The size of the high score list text is measured in a temporary vector2. Yes this is STILL IN A TEMP VECTOR2 WOULD YOU YELL AT ME FOR THIS SOME MORE?!
-                size = new Vector2(
+                scorePosition = new Vector2(
                      port.Width / 2 - (scoreFont.MeasureString(highScores.ShowScores()).X / 2), 80
                      );
 
                 // And the score string... initiated from HighScoreList.cs... in another AWESOME function called ShowScores, is printed here! Yes it was THAT simple... Agaion... like I said before... NOT HARD!!!!
-                spriteBatch.DrawString(scoreFont, highScores.ShowScores(), size, colour);
+                spriteBatch.DrawString(scoreFont, highScores.ShowScores(), scorePosition, colour);
             }
             spriteBatch.End();
 

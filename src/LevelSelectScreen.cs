@@ -23,8 +23,8 @@ namespace Centroid
         {
             // Both indices are clamped to -1..28 and are shown as index + 2, so -1 reads "Level 1"
             // and 28 reads "Level 30".
-            levelIndex = (int)MathHelper.Clamp((float)Campaign.data._levelIndex,-1, 28);
-            maxLevelIndex = (int)MathHelper.Clamp((float)Campaign.data._maxlevelIndex, -1, 28);
+            levelIndex = MathHelper.Clamp(Campaign.data._levelIndex,-1, 28);
+            maxLevelIndex = MathHelper.Clamp(Campaign.data._maxlevelIndex, -1, 28);
 
             
             levelIndexEntry.Selected += levelIndexEntrySelected;

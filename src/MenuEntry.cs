@@ -104,9 +104,8 @@ namespace Centroid
                                                     GameTime gameTime)
         {
             Color color = isSelected ? Color.LimeGreen : Color.White;
-            double gameTimeTotalSeconds = gameTime.TotalGameTime.TotalSeconds;
             // Sine plus one keeps pulsate in 0 to 2, so the scale never drops below 1.
-            float pulsate = (float)Math.Sin(gameTimeTotalSeconds * 6) + 1;
+            float pulsate = (float)Math.Sin(gameTime.TotalGameTime.TotalSeconds * 6) + 1;
             // Scale peaks at 1.1 when fully selected and stays exactly 1 when selectionFade is 0,
             // so unselected text never pulses.
             float scale = 1 + pulsate * 0.05f * selectionFade;

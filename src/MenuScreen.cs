@@ -128,12 +128,12 @@ namespace Centroid
             Vector2 titlePosition = new Vector2(graphics.Viewport.Width / 2, 80);
             // Using half the measured text size as the origin centres the title on titlePosition.
             // The title rises by up to 100 px while transitioning.
-            Vector2 titleOrgin = font.MeasureString(menuTitle) / 2;
+            Vector2 titleOrigin = font.MeasureString(menuTitle) / 2;
             Color titleColor = Color.DarkGreen * TransitionAlpha;
             float titleScale = 1.25f;
             titlePosition.Y -= transitionOffset * 100;
             spriteBatch.DrawString(font, menuTitle, titlePosition, titleColor, 0,
-                                    titleOrgin, titleScale, SpriteEffects.None, 0);
+                                    titleOrigin, titleScale, SpriteEffects.None, 0);
             spriteBatch.End();
         }
         #endregion

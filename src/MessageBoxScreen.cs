@@ -32,7 +32,7 @@ namespace Centroid
         {
             // These two glyphs are drawn with the button font, so they show as controller button
             // icons.
-            string usageText="\n     " + "!" + " Ok\n     " +"\""+ " Cancel";
+            string usageText="\n     " + Tutorial.AButton + " Ok\n     " +Tutorial.BButton+ " Cancel";
 
             if(includeUsageText)
                 this.message=message + usageText;

@@ -43,7 +43,7 @@ namespace Centroid
                 "-3 Different Zones:\n     -Woods        \n     -City         \n     -Crater       \n";
             // These characters are drawn with the button font, where they presumably show as
             // controller button icons.
-            buttontext = '!' + " Unlock Full Game           " + '"' + " Return to Main Menu";
+            buttontext = Tutorial.AButton + " Unlock Full Game           " + Tutorial.BButton + " Return to Main Menu";
 
             base.LoadContent();
         }
@@ -80,7 +80,7 @@ namespace Centroid
             }
             if (input.IsMenuCancel(ControllingPlayer, out playerIndex))
             {
-                LoadingScreen.Load(this.ScreenManager, false, (PlayerIndex?)null, new TitleScreen());
+                LoadingScreen.Load(this.ScreenManager, false, null, new TitleScreen());
             }
 
         }
