@@ -53,7 +53,7 @@ namespace Centroid.Tests
         }
 
         [Fact]
-        public void Job10_the_tally_counts_the_bonuses_the_level_score_and_campaign_are_saved_the_next_level_opens_and_a_replay_keeps_the_best()
+        public void The_tally_counts_the_bonuses_the_level_score_and_campaign_are_saved_the_next_level_opens_and_a_replay_keeps_the_best()
         {
             GameHost.Run(game =>
             {
@@ -100,7 +100,7 @@ namespace Centroid.Tests
         }
 
         [Fact]
-        public void Job11_in_trial_finishing_level_5_opens_the_trial_screen_and_Back_returns_to_the_title()
+        public void In_trial_finishing_level_5_opens_the_trial_screen_and_Back_returns_to_the_title()
         {
             GameHost.Run(game =>
             {
@@ -124,7 +124,7 @@ namespace Centroid.Tests
         }
 
         [Fact]
-        public void Job12_the_boss_arena_closes_the_boss_spawns_grubs_and_the_level_ends_2s_after_all_are_dead()
+        public void The_boss_arena_closes_the_boss_spawns_grubs_and_the_level_ends_2s_after_all_are_dead()
         {
             GameHost.Run(game =>
             {
@@ -182,7 +182,7 @@ namespace Centroid.Tests
         }
 
         [Fact]
-        public void Job13_after_the_last_level_the_high_scores_add_the_campaign_score_then_the_credits_scroll()
+        public void After_the_last_level_the_high_scores_add_the_campaign_score_then_the_credits_scroll()
         {
             GameHost.Run(game =>
             {
