@@ -51,7 +51,7 @@ namespace Centroid
             // The base update runs before the muzzle point is recomputed, so the muzzle point
             // follows this frame's rotation.
             base.Update(gt);
-            if (Facing == 1)
+            if (Facing == Player.Direction.Left)
             {
                 AnimatedSprite.Origin = new Vector2(18, 3);
                 // When facing is 1 the muzzle sits 24 pixels back along the rotation, matching a
@@ -94,7 +94,7 @@ namespace Centroid
                                     partic.rotation = Rotation;
                                 }
                                 
-                                if (Facing == 0)
+                                if (Facing == Player.Direction.Right)
                                 {
                                     v2Direction = new Vector2((float)Math.Cos(Rotation + spread), (float)Math.Sin(Rotation + spread));
                                 }
@@ -104,7 +104,7 @@ namespace Centroid
                                 }
                                 muzzleSpray.AddTexturedParticles(1);
                                 muzzleSpray.Emit(gameTime, v2MuzzlePosition, v2Direction, 0.3f, TimeSpan.FromMilliseconds(100d), .0f, 0f);
-                                if (Facing == 0)
+                                if (Facing == Player.Direction.Right)
                                 {
                                     bullet.Rotation = Rotation + spread;//Fires at weapon Rotation
                                     bullet.Velocity = new Vector2((float)Math.Cos(Rotation + spread), (float)Math.Sin(Rotation + spread)) * MuzzleVelocity * elapsedtime;//Fires at weapon Rotation

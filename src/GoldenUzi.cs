@@ -54,7 +54,7 @@ namespace Centroid
             // The muzzle and bullet positions below are derived from v2Position and Rotation after
             // base.Update has run.
             base.Update(gt);
-            if (Facing == 1)
+            if (Facing == Player.Direction.Left)
             {               
                 AnimatedSprite.Origin = new Vector2(18, 4); 
                 // The sprite is mirrored for this facing, so the muzzle offset is negated. At
@@ -104,13 +104,13 @@ namespace Centroid
                             
                             // Any facing other than 0 subtracts Pi so the shot leaves the mirrored
                             // barrel.
-                            if (Facing == 0)
+                            if (Facing == Player.Direction.Right)
                                v2Direction = new Vector2((float)Math.Cos(Rotation + rSpread), (float)Math.Sin(Rotation + rSpread));
                             else
                                 v2Direction = new Vector2((float)Math.Cos(Rotation + rSpread - MathHelper.Pi), (float)Math.Sin(Rotation + rSpread - MathHelper.Pi));
                             muzzleSpray.AddTexturedParticles(1);
                             muzzleSpray.Emit(gameTime, v2MuzzlePosition, v2Direction, 0.3f, TimeSpan.FromMilliseconds(100), 0, 0);
-                            if (Facing == 0)
+                            if (Facing == Player.Direction.Right)
                             {
                                 b.Rotation = Rotation + rSpread;
                                 b.Velocity = new Vector2((float)Math.Cos(Rotation + rSpread), (float)Math.Sin(Rotation + rSpread)) * this.MuzzleVelocity * time;

@@ -97,7 +97,7 @@ namespace Centroid
         /// <summary>
         /// Facing values: 0 right, 1 left, 2 and 3 mean walking left or right while looking behind.
         /// </summary>
-        int iFacing = 0;
+        int iFacing = Direction.Right;
         public static class Direction { public const int Right = 0, Left = 1, UpRight = 2, UpLeft = 3; }
 
         public float ArmRotation
@@ -407,7 +407,7 @@ namespace Centroid
                 // 16 px along the aim angle and the thrown projectile 18 px along it, with
                 // mirrored signs for the two sides. For example, facing 1 at rotation 0 puts the
                 // hand at X + 16 and the projectile at X + 50.
-                if (iFacing == 1 || iFacing == 3)
+                if (iFacing == Direction.Left || iFacing == Direction.UpLeft)
                 {
                     v2HandPosition.X = (v2Position.X + 32) + (float)(Math.Cos(asArmAim.Rotation) * -(16));
                     v2HandPosition.Y = (v2Position.Y + 30) + (float)(Math.Sin(asArmAim.Rotation) * -16);
@@ -422,7 +422,7 @@ namespace Centroid
                 }
 
 
-                if (iFacing == 0 || iFacing == 2)
+                if (iFacing == Direction.Right || iFacing == Direction.UpRight)
                 {
                     v2HandPosition.X = (v2Position.X + 32) + (float)(Math.Cos(asArmAim.Rotation) * (16));
                     v2HandPosition.Y = (v2Position.Y + 30) + (float)(Math.Sin(asArmAim.Rotation) * 16);
@@ -469,10 +469,10 @@ namespace Centroid
                     case State.Standing:
                         asLegs.IsAnimating = false;
                         asSideArm.IsAnimating = false;
-                        if (iFacing == 1)
+                        if (iFacing == Direction.Left)
                             eLegState = LegState.StandLeft;
 
-                        if (iFacing == 0)
+                        if (iFacing == Direction.Right)
                             eLegState = LegState.StandRight;
                         break;
 
@@ -491,7 +491,7 @@ namespace Centroid
                     // Walking while looking behind switches the facing to 2 or 3. This keeps the
                     // leg direction but mirrors the arm and the body.
                     case State.WalkingLeftLookBehind:
-                        iFacing = 2;
+                        iFacing = Direction.UpRight;
                         asBody.Frame = 1;
                         eLegState = LegState.WalkLeft;
                         asLegs.IsAnimating = true;
@@ -500,7 +500,7 @@ namespace Centroid
 
                     case State.WalkingRightLookBehind:
                         asBody.Frame = 0;
-                        iFacing = 3;
+                        iFacing = Direction.UpLeft;
                         eLegState = LegState.WalkRight;
                         asLegs.IsAnimating = true;
                         asSideArm.IsAnimating = true;
@@ -509,7 +509,7 @@ namespace Centroid
                         asLegs.IsAnimating = false;
                         asSideArm.IsAnimating = false;
                         eLegState = LegState.Jump;
-                        if (iFacing == 1 || iFacing == 3)
+                        if (iFacing == Direction.Left || iFacing == Direction.UpLeft)
                         {
                             asBody.Frame = 1;
                             // The side arm is swapped to the one-arm movement sprite. Its frame is
@@ -553,10 +553,10 @@ namespace Centroid
                 {
                     case ArmState.OneHanded:
                         asArmAim = asOneHandedAim;
-                        if (iFacing == 0 || iFacing == 2)
+                        if (iFacing == Direction.Right || iFacing == Direction.UpRight)
                             asArmAim.Origin = new Vector2(34, 27);
 
-                        if (iFacing == 1 || iFacing == 3)
+                        if (iFacing == Direction.Left || iFacing == Direction.UpLeft)
                             asArmAim.Origin = new Vector2(45, 27);
 
                         // Any armed state forces the weapon flag on. This is how a weapon taken
@@ -565,10 +565,10 @@ namespace Centroid
 
                         if (curweapon != null)
                         {
-                            if (iFacing == 1 || iFacing == 3)
-                                curweapon.Facing = 1;
+                            if (iFacing == Direction.Left || iFacing == Direction.UpLeft)
+                                curweapon.Facing = Direction.Left;
 
-                            else curweapon.Facing = 0;
+                            else curweapon.Facing = Direction.Right;
 							
                             curweapon.Active = true;
                         }
@@ -577,10 +577,10 @@ namespace Centroid
                         if (eCurState == State.Standing)
                         {
                             asSideArm = asArmStand;
-                            if (iFacing == 0)
+                            if (iFacing == Direction.Right)
                                 asSideArm.Frame = 1;
 
-                            else if (iFacing == 1)
+                            else if (iFacing == Direction.Left)
                                 asSideArm.Frame = 0;
                         }
 
@@ -597,18 +597,18 @@ namespace Centroid
 
                     case ArmState.TwoHanded:
                         asArmAim = asTwoHandedAim;
-                        if (iFacing == 0 || iFacing == 2)
+                        if (iFacing == Direction.Right || iFacing == Direction.UpRight)
                             asArmAim.Origin = new Vector2(34, 27);
 
-                        if (iFacing == 1 || iFacing == 3)
+                        if (iFacing == Direction.Left || iFacing == Direction.UpLeft)
                             asArmAim.Origin = new Vector2(45, 27);
 
                         bActiveweapon = true;
 
-                        if (iFacing == 1 || iFacing == 3)
-                            curweapon.Facing = 1;
+                        if (iFacing == Direction.Left || iFacing == Direction.UpLeft)
+                            curweapon.Facing = Direction.Left;
 
-                        else curweapon.Facing = 0;
+                        else curweapon.Facing = Direction.Right;
 
                         curweapon.Active = true;
 
@@ -618,15 +618,15 @@ namespace Centroid
                         bActiveweapon = true;
                         curweapon.Active = true;
                         asArmAim.IsAnimating = true;
-                        if (iFacing == 0 || iFacing == 2)
+                        if (iFacing == Direction.Right || iFacing == Direction.UpRight)
                         {
-                            curweapon.Facing = 0;
+                            curweapon.Facing = Direction.Right;
                             asArmAim.Origin = new Vector2(32, 27);
                         }
 
-                        else if (iFacing == 1 || iFacing == 3)
+                        else if (iFacing == Direction.Left || iFacing == Direction.UpLeft)
                         {
-                            curweapon.Facing = 1;
+                            curweapon.Facing = Direction.Left;
                             asArmAim.Origin = new Vector2(30, 27);
                         }
 
@@ -646,16 +646,16 @@ namespace Centroid
                         curweapon.Active = true;
                         asArmAim.IsAnimating = false;
                         asArmAim.Frame = 0;
-                        if (iFacing == 0 || iFacing == 2)
+                        if (iFacing == Direction.Right || iFacing == Direction.UpRight)
                         {
-                            curweapon.Facing = 0;
+                            curweapon.Facing = Direction.Right;
                             asArmAim = asArmThrowRight;
                             asArmAim.Origin = new Vector2(32, 27);
                         }
 
-                        else if (iFacing == 1 || iFacing == 3)
+                        else if (iFacing == Direction.Left || iFacing == Direction.UpLeft)
                         {
-                            curweapon.Facing = 1;
+                            curweapon.Facing = Direction.Left;
                             asArmAim = asArmThrowLeft;
                             asArmAim.Origin = new Vector2(30, 27);
                         }
@@ -669,10 +669,10 @@ namespace Centroid
                         {
                             asSideArm.IsAnimating = false;
                             asSideArm = asArmStand;
-                            if (iFacing == 0)
+                            if (iFacing == Direction.Right)
                                 asSideArm.Frame = 1;
 
-                            else if (iFacing == 1)
+                            else if (iFacing == Direction.Left)
                                 asSideArm.Frame = 0;
                         }
 
@@ -716,12 +716,12 @@ namespace Centroid
                             asLegs = asJump;
                             // Facings 1 and 2 use jump frame 1 and facings 0 and 3 use frame 0.
                             // This pairing differs from the body and arm pairing above.
-                            if (iFacing == 1 || iFacing == 2)
+                            if (iFacing == Direction.Left || iFacing == Direction.UpRight)
                             {
                                 asLegs.Frame = 1;
                             }
 
-                            if (iFacing == 0 || iFacing == 3)
+                            if (iFacing == Direction.Right || iFacing == Direction.UpLeft)
                             {
                                 asLegs.Frame = 0;
                             }
@@ -867,7 +867,7 @@ namespace Centroid
             if (iHealth > 0)
                 bFlickerOn = true;
 
-            if (Facing == 0 || Facing == 3)
+            if (Facing == Direction.Right || Facing == Direction.UpLeft)
                 Bounce(new Vector2(-5.0f, 20));
             else
                 Bounce(new Vector2(5.0f, 20));
@@ -904,7 +904,7 @@ namespace Centroid
                 Vector2 v2Heading = Vector2.Normalize(v2Velocity);
                 if (v2Heading.Length() > .6f)
                 {
-                    if (Facing == 1)
+                    if (Facing == Direction.Left)
                     {
                         // The body, legs and side arm tilt by 60 percent of the heading angle. For
                         // facing 1 the heading is mirrored before Atan2, so the tilt matches the

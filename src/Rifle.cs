@@ -75,7 +75,7 @@ namespace Centroid
 
             base.Update(gt);
 
-            if (Facing == 1)
+            if (Facing == Player.Direction.Left)
             {
                 
                 AnimatedSprite.Origin = new Vector2(18, 3);
@@ -125,7 +125,7 @@ namespace Centroid
                                     particle.rotation = Rotation;
                                 }
 
-                                v2Direction = (Facing == 0) ?
+                                v2Direction = (Facing == Player.Direction.Right) ?
                                 new Vector2((float)Math.Cos(Rotation + dev), (float)Math.Sin(Rotation + dev)) :
                                 new Vector2((float)Math.Cos(Rotation + dev - (float)Math.PI), (float)Math.Sin(Rotation + dev - (float)Math.PI));
 
@@ -133,7 +133,7 @@ namespace Centroid
                                 // The flash lives 100 ms and follows the spread direction of the
                                 // shot.
                                 muzzleSpray.Emit(gameTime, v2MuzzlePosition, v2Direction, 0.3f, TimeSpan.FromMilliseconds(100), 0.0f, 0.0f);
-                                if (Facing == 0)
+                                if (Facing == Player.Direction.Right)
                                 {
                                     bullet.Rotation = Rotation + dev;
                                     bullet.Velocity = new Vector2((float)Math.Cos(Rotation + dev), (float)Math.Sin(Rotation + dev)) * MuzzleVelocity * incr;

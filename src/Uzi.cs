@@ -53,7 +53,7 @@ namespace Centroid
             // base update sets.
             base.Update(gt);
 
-            if (Facing == 1)
+            if (Facing == Player.Direction.Left)
             {
                 AnimatedSprite.Origin = new Vector2(18, 4);
                 // The muzzle sits one frame width along the barrel; it is negated to the left
@@ -102,7 +102,7 @@ namespace Centroid
                                 }
 
                                 //Adjust for facing the correct way
-                                if (Facing == 0)
+                                if (Facing == Player.Direction.Right)
                                     v2Direction = new Vector2((float)Math.Cos(Rotation + randomRotation), (float)Math.Sin(Rotation + randomRotation));
                                 else
                                     v2Direction = new Vector2((float)Math.Cos(Rotation + randomRotation - MathHelper.Pi), (float)Math.Sin(Rotation + randomRotation - MathHelper.Pi));
@@ -110,7 +110,7 @@ namespace Centroid
                                 muzzleSpray.AddTexturedParticles(1);
                                 muzzleSpray.Emit(gameTime, v2MuzzlePosition, v2Direction, 0.3f, TimeSpan.FromMilliseconds(100), 0f, 0);
 
-                                if (Facing == 0)
+                                if (Facing == Player.Direction.Right)
                                 {
                                     b.Rotation = (Rotation + randomRotation);
                                     // The speed is scaled by this frame's milliseconds, so a

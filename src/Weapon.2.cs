@@ -181,7 +181,7 @@ namespace Centroid
                                 // per-facing muzzle point.
                                 bullet.Position = v2Position + v2Origin;//Sets the Bullets Position to that of the weapon
 
-                                if (iFacing == 0)
+                                if (iFacing == Player.Direction.Right)
                                 {
                                     bullet.Rotation = Rotation;//Fires at weapon Rotation
                                     // Example: rotation 0, muzzle velocity 2.8 and a 16 ms frame
@@ -261,7 +261,7 @@ namespace Centroid
                 asWeapon.Rotation = fRotation;
                 //Define the current frame of the weapon based on its direction
 
-                if (iFacing == 1)
+                if (iFacing == Player.Direction.Left)
                 {
                     asWeapon.Frame = 1;
                 }
