@@ -858,7 +858,7 @@ namespace Centroid
                                                 if (tiles[i, j].Health <= 0)
                                                 {
                                                     blockemitter.AddTexturedParticles(4);
-                                                    blockemitter.Emit(gameTime, new Vector2(tiles[i, j].position.X + 32, tiles[i, j].position.Y + 24), Vector2.Zero, 0.25f,
+                                                    blockemitter.Emit(gameTime, new Vector2(tiles[i, j].position.X + Tile.Width / 2, tiles[i, j].position.Y + Tile.Height / 2), Vector2.Zero, 0.25f,
                                                                 System.TimeSpan.FromMilliseconds(800), 0, 0.2f);
                                                 }
                                             }
@@ -1328,7 +1328,7 @@ namespace Centroid
                                                     if (tiles[i, j].Health <= 0)
                                                     {
                                                         blockemitter.AddTexturedParticles(4);
-                                                        blockemitter.Emit(gameTime, new Vector2(tiles[i, j].position.X + 32, tiles[i, j].position.Y + 24), Vector2.Zero, 0.25f,
+                                                        blockemitter.Emit(gameTime, new Vector2(tiles[i, j].position.X + Tile.Width / 2, tiles[i, j].position.Y + Tile.Height / 2), Vector2.Zero, 0.25f,
                                                                     System.TimeSpan.FromMilliseconds(800), 0, 0.2f);
                                                     }
                                                 }
